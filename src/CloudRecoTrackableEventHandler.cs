@@ -178,7 +178,7 @@ public class CloudRecoTrackableEventHandler : MonoBehaviour,
 			 markerFound.SendMessage("OnTrackingFound"); //tell interaction script, that a marker has been found
 		}
 		
-		Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");	
+		Debug.Log("Trackable " + GetComponent<TrackableBehaviour>().TrackableName + " found");	
 		mHasBeenFound = true;
 		mLostTracking = false;
 	}

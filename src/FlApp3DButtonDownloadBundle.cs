@@ -63,9 +63,9 @@ public class FlApp3DButtonDownloadBundle : FlAppTap3DButton {
 			ArrayList arr = new ArrayList();
 			arr.Add (index);
 			arr.Add (tempImageTarget);
-			FlAppAPI.SendMessage("loadLocalBundle", arr);
 			// A local bundle was found, so the download button must no longer react.
 			enabled = false;
+			FlAppAPI.SendMessage("loadLocalBundle", arr);
 		}
 	}
 	

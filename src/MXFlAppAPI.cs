@@ -417,7 +417,6 @@ public class MXFlAppAPI : MonoBehaviour {
                     Debug.Log("Found new version! Load it into local memory!");
                     downloadCloudBundle = WWW.LoadFromCacheOrDownload(currentURL, newVersion);
 
-                    bundleCached = true;
                 }
             }
 
