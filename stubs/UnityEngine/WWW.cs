@@ -128,7 +128,8 @@ namespace UnityEngine
 		static GameObject build(JsonElement e, Transform parent, List<(Component, JsonElement)> fields)
 		{
 			GameObject go = new GameObject(str(e, "name", "GameObject"));
-			if (parent != null) go.transform.parent = parent;
+			// A child's transform values are local to its parent: it starts at the parent's origin.
+			if (parent != null) { go.transform.parent = parent; go.transform.localPosition = Vector3.zero; go.transform.localRotation = Quaternion.identity; go.transform.localScale = Vector3.one; }
 			JsonElement v;
 			if (e.TryGetProperty("position", out v)) go.transform.localPosition = (Vector3)convert(v, typeof(Vector3), null);
 			if (e.TryGetProperty("rotation", out v)) go.transform.localRotation = Quaternion.Euler((Vector3)convert(v, typeof(Vector3), null));
