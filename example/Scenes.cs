@@ -164,6 +164,12 @@ public static class Scenes
 		// The symbol's own fade re-arms its button when it ends.
 		GameObject symbol = imageButton("TutorialSymbol", ui, null);
 		add<FlAppTutorialButton>(symbol);
+		// Half an inch wide and high on every screen.
+		GUIScaleFixSize symbolSize = add<GUIScaleFixSize>(symbol);
+		symbolSize.widthInInch = 0.5f;
+		symbolSize.heightInInch = 0.5f;
+		symbolSize.borderHorizontal = 10;
+		symbolSize.borderVertical = 10;
 
 		GameObject announcer = make("Announcher", ui, Vector3.zero);
 		GameObject infoPanel = make("InfoPanel", announcer, Vector3.zero);

@@ -119,6 +119,9 @@ public class GUIScaleFixSize : MonoBehaviour {
 
 		screenWInInch = 1f * _screenW / curDPI;
 		screenHInInch = 1f * _screenH / curDPI;
+		// Start again from the size in inches, so a clamp to a smaller screen does not stay.
+		widthInPixel = Mathf.RoundToInt(widthInInch * Mathf.Max(curDPI, DEFAULT_DPI));
+		heightInPixel = Mathf.RoundToInt(heightInInch * Mathf.Max(curDPI, DEFAULT_DPI));
 		
 
 		//clamp max size to minus boarder	
