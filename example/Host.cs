@@ -107,9 +107,15 @@ public static class Host
 		{
 			sb.Append("  " + c.GetType().Name);
 			if (c is Behaviour b) sb.Append(" enabled=" + b.enabled);
-			if (c is Renderer r) sb.Append(" enabled=" + r.enabled);
+			if (c is Renderer r) sb.Append(" enabled=" + r.enabled + (r.material.mainTexture != null ? " texture=" + r.material.mainTexture.name : "") + (r.lightmapIndex >= 0 ? " lightmapIndex=" + r.lightmapIndex : ""));
 			if (c is Collider col) sb.Append(" enabled=" + col.enabled);
 			if (c is UILabel l) sb.Append(" text=\"" + l.text + "\"");
+			if (c is UIWidget w) sb.Append(" size=" + w.width + "x" + w.height + " alpha=" + w.color.a.ToString(inv));
+			if (c is MMT.MobileMovieTexture m) sb.Append(" Path=" + m.Path + " playing=" + m.IsPlaying);
+			if (c is VideoPlaybackBehaviour v) sb.Append(" m_path=" + v.m_path + " state=" + v.CurrentState);
+			if (c is AudioSource a) sb.Append(" clip=" + (a.clip == null ? "-" : a.clip.name) + " playing=" + a.isPlaying);
+			if (c is Animation an) foreach (AnimationState s in an) sb.Append(" " + s.name + (s.enabled ? "=playing" : "=stopped") + (s.speed == 0 ? ",paused" : ""));
+			if (c is ParticleSystem ps) sb.Append(ps.isPlaying ? " playing" : ps.isPaused ? " paused" : " stopped");
 			sb.AppendLine();
 		}
 		return sb.ToString().TrimEnd();

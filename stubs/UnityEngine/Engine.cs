@@ -301,7 +301,8 @@ namespace UnityEngine
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = a.GetType(name, false);
+				// Built-in components (BoxCollider, Animation, ...) are named without their namespace.
+				Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
 				if (t != null) return t;
 			}
 			return null;
