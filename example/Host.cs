@@ -24,8 +24,8 @@ public static class Host
 		Directory.CreateDirectory(persistentDataPath);
 		Directory.CreateDirectory(streamingAssetsPath);
 		LayerMask.names["Lightmap"] = 8;
-		Engine.LevelLoader = level => Engine.LoadScene(level, () => Scenes.Build(level));
-		Engine.LoadScene(0, Scenes.BuildSplash);
+		Engine.LevelLoader = level => Engine.LoadScene(() => Scenes.Build(level));
+		Engine.LoadScene(Scenes.BuildSplash);
 	}
 
 	/// <summary>Runs frames in real time for the given seconds.</summary>

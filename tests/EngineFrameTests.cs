@@ -10,7 +10,7 @@ public class EngineFrameTests
 		Engine.Reset();
 		FlAppSelection selection = null;
 		GameObject[] children = new GameObject[3];
-		Engine.LoadScene(1, () =>
+		Engine.LoadScene(() =>
 		{
 			GameObject root = new GameObject("Selection");
 			for (int i = 0; i < 3; i++)

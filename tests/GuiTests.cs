@@ -195,7 +195,7 @@ public class GuiTests
 	static T widget<T>(Action<T> set) where T : MonoBehaviour
 	{
 		T script = null;
-		Engine.LoadScene(1, () =>
+		Engine.LoadScene(() =>
 		{
 			GameObject go = new GameObject("Widget");
 			UISprite sprite = go.AddComponent<UISprite>();

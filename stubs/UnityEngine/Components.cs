@@ -150,7 +150,6 @@ namespace UnityEngine
 		public float speed = 1f;
 		public bool enabled;
 		public float length { get { return clip == null ? 0f : clip.length; } }
-		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public partial class Animation : Component, IEnumerable, ITick
@@ -178,7 +177,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return all.Values.ToList().GetEnumerator(); }
 		public int GetClipCount() { return all.Count; }
 		public bool isPlaying { get { return all.Values.Any(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 
@@ -219,7 +217,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return state(); } }
 		public bool isPaused { get { state(); return paused; } }
-		public bool isStopped { get { return !state() && !paused; } }
 		public void Play() { state(); playing = true; paused = false; }
 		public void Pause() { state(); if (playing) { playing = false; paused = true; } }
 		public void Stop() { state(); playing = false; paused = false; }
@@ -234,8 +231,6 @@ namespace UnityEngine
 	public partial class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop;
-		public float volume = 1f;
 		bool playing;
 		public bool isPlaying { get { return playing && clip != null; } }
 		public void Play() { playing = true; }

@@ -45,14 +45,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>Replaces the scene with the one that build makes; its Awake and OnEnable run once it is whole.</summary>
-		public static void LoadScene(int index, Action build)
+		public static void LoadScene(Action build)
 		{
 			foreach (GameObject go in scene.ToArray()) if (go.transform.parent == null) destroyNow(go);
 			scene.Clear();
 			building = true;
 			try { build(); }
 			finally { building = false; }
-			Application.loadedLevel = index;
 			foreach (GameObject go in SceneObjects())
 				if (go.activeInHierarchy) foreach (Component c in go.components.ToArray()) wake(c);
 		}

@@ -82,16 +82,6 @@ namespace UnityEngine
 			return prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
 		}
 		public static void SetInt(string key, int value) { set(key, value); }
-		public static string GetString(string key) { return GetString(key, string.Empty); }
-		public static string GetString(string key, string defaultValue)
-		{
-			JsonElement v;
-			return prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-		}
-		public static void SetString(string key, string value) { set(key, value); }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
 
 		public static void Save()
 		{
@@ -109,8 +99,6 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
 		public static string streamingAssetsPath = Path.Combine(Directory.GetCurrentDirectory(), "streaming");
 		public static string dataPath = Directory.GetCurrentDirectory();
-
-		public static int loadedLevel { get; internal set; }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 

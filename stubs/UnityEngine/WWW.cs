@@ -97,13 +97,6 @@ namespace UnityEngine
 		}
 
 		public static bool IsVersionCached(string url, int version) { return File.Exists(FileFor(url, version)); }
-
-		public static bool CleanCache()
-		{
-			string dir = Path.Combine(Application.persistentDataPath, "Cache");
-			if (Directory.Exists(dir)) Directory.Delete(dir, true);
-			return true;
-		}
 	}
 
 	public partial class AssetBundle : Object
