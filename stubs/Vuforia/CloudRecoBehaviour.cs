@@ -42,7 +42,6 @@ namespace Vuforia
 				TargetFinder.TargetSearchResult result = new TargetFinder.TargetSearchResult();
 				result.TargetName = targetName;
 				result.MetaData = metaData;
-				result.UniqueTargetId = targetName;
 				foreach (ICloudRecoEventHandler handler in new List<ICloudRecoEventHandler>(reco.mHandlers))
 					handler.OnNewSearchResult(result);
 			}

@@ -39,7 +39,6 @@ namespace Vuforia
 		{
 			public string TargetName;
 			public string MetaData;
-			public string UniqueTargetId;
 		}
 
 		// Starts tracking a found cloud target: a new object of the given name carrying an image
