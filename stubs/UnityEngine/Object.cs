@@ -29,7 +29,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object o) { Engine.QueueDestroy(o); }
-		public static void Destroy(Object o, float t) { Engine.QueueDestroy(o); }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, position, rotation); }
@@ -71,8 +70,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -81,11 +78,6 @@ namespace UnityEngine
 			_transform.attach(this);
 			components.Add(_transform);
 			Engine.Register(this);
-		}
-
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type t in types) AddComponent(t);
 		}
 
 		public Transform transform { get { return _transform; } }
@@ -145,7 +137,6 @@ namespace UnityEngine
 		}
 
 		public Component[] GetComponents(Type type) { return Collect(type, false, false); }
-		public T[] GetComponents<T>() { return (T[])(object)Collect(typeof(T), false, false); }
 		public Component[] GetComponentsInChildren(Type type) { return Collect(type, true, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, true, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return (T[])(object)Collect(typeof(T), true, false); }
@@ -220,12 +211,10 @@ namespace UnityEngine
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }

@@ -75,8 +75,6 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
-
 		public AudioClip GetAudioClip(bool threeD, bool stream)
 		{
 			byte[] data = bytes;
