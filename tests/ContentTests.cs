@@ -190,7 +190,8 @@ public class ContentTests
 				go.SetActive(true);
 			}
 			w.Frames(2);
-			Steps(w, anims[0], "a", "a paused", "a");
+			Steps(w, anims[0], "a", "a paused", "a", "~-", "a");
+			Wait(w, 0.5f);
 			Run("tap 150 240");
 			Assert.Equal("a", Playing(anims[0]));
 			Steps(w, anims[1], "a", "-", "a", "~-", "b", "~-", "c", "~-", "a");
@@ -210,6 +211,7 @@ public class ContentTests
 			control.pauseOnTap = true;
 			control.animSpeed = 1;
 			paused.playAutomatically = true;
+			paused.clip = paused.clips[0];
 			GameObject stop = Content("StopCtrl", 400);
 			Animation stopped = Animated(stop, 3, "a", "b");
 			control = stop.AddComponent<FlAppControlAnimation>();
@@ -218,7 +220,6 @@ public class ContentTests
 			pause.SetActive(true);
 			stop.SetActive(true);
 			w.Frames(2);
-			paused.Play("a");
 			Steps(w, paused, "a paused", "a", "~-", "b", "b paused");
 			Steps(w, stopped, "a", "-", "a", "~-", "b", "~-", "a");
 			Assert.Empty(Engine.exceptions);

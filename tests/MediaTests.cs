@@ -90,6 +90,8 @@ public class MediaTests
 			MMT.MobileMovieTexture mmt = on<MMT.MobileMovieTexture>(movie);
 			AudioSource audio = on<AudioSource>(movie);
 			step(() => mmt.enabled && audio.isPlaying);
+			Engine.Frame(0.02f);
+			Assert.True(mmt.IsPlaying);
 
 			Assert.Equal(Path.Combine(world.Persistent, "clip.mp4"), mmt.Path);
 			Assert.True(mmt.AbsolutePath);

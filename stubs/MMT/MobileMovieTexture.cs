@@ -15,6 +15,12 @@ namespace MMT
 
 		public bool IsPlaying;
 
+		// The texture starts playing once it is first enabled.
+		void Start()
+		{
+			Play();
+		}
+
 		public void Play()
 		{
 			IsPlaying = true;

@@ -158,6 +158,7 @@ namespace UnityEngine
 		public AnimationClip[] clips = new AnimationClip[0];
 		public bool playAutomatically = true;
 		Dictionary<string, AnimationState> states;
+		bool begun;
 
 		Dictionary<string, AnimationState> all
 		{
@@ -195,14 +196,16 @@ namespace UnityEngine
 		public void Rewind() { foreach (AnimationState s in all.Values) s.time = 0; }
 		public void Sample() { }
 
-		// A playing state's time advances by its speed and stops at the clip's end.
+		// The default clip plays on the first frame the object is active, if playAutomatically; a
+		// playing state's time advances by its speed and, at the clip's end, stops and rewinds.
 		void ITick.Tick(float deltaTime)
 		{
+			if (!begun) { begun = true; if (playAutomatically) Play(); }
 			foreach (AnimationState s in all.Values)
 			{
 				if (!s.enabled) continue;
 				s.time += deltaTime * s.speed;
-				if (s.time >= s.length) { s.time = s.length; s.enabled = false; }
+				if (s.time >= s.length) { s.time = 0; s.enabled = false; }
 			}
 		}
 	}
