@@ -221,7 +221,7 @@ public class ControlInfoPanel : MonoBehaviour
     /// </summary>
     public void OnFinished_Tween()
     {
-        if (this.tweenDown)
+        if (this.tweenDown && !this.tweenUp)
         {
             this.tweenScript.enabled = false;
             this.tweenDown = false;

@@ -105,6 +105,22 @@ public class LoadMMTFromWWW: MonoBehaviour
 			movieMT.enabled=false;
 		}
 		
+		audioS = this.GetComponent<AudioSource> ();
+		if(audioS != null)
+		{
+			if(audioS.clip!=null)
+			{
+				clipname=audioS.clip.name;
+				// An AudioSource that already has a clip is dropped and never handled here. Only a
+				// source with no clip receives the loaded audioC.
+				audioS = null;
+			}
+			else
+			{
+				clipname=string.Empty;
+			}
+		}
+		
 		// Starts as true so a check or download can begin before the first tracking callback.
 		markerFound = true;
 		
@@ -129,22 +145,6 @@ public class LoadMMTFromWWW: MonoBehaviour
 			mr=(MeshRenderer)g.gameObject.GetComponent(typeof(MeshRenderer));
 			if(mr!=null){
 				mr.enabled=false;
-			}
-		}
-		
-		audioS = this.GetComponent<AudioSource> ();
-		if(audioS != null)
-		{
-			if(audioS.clip!=null)
-			{
-				clipname=audioS.clip.name;
-				// An AudioSource that already has a clip is dropped and never handled here. Only a
-				// source with no clip receives the loaded audioC.
-				audioS = null;
-			}
-			else
-			{
-				clipname=string.Empty;
 			}
 		}
 	}

@@ -118,6 +118,16 @@ public class GuiTests
 			Assert.Equal(340, at("Announcher").y);
 			Assert.False(info.isActive);
 			Assert.True(shown("CloudRecognition"));
+
+			// OK while the panel still slides in sends it back up and lets the next dialog in.
+			info.initInfoDialog("Fourth", "four");
+			world.Frames(10);
+			Host.Execute("send Announcher OnClick_OKButton");
+			world.Frames(30);
+			Assert.Equal(340, at("Announcher").y);
+			Assert.False(info.isActive);
+			Assert.True(shown("CloudRecognition"));
+			Assert.Equal(1, info.initInfoDialog("Fifth", "five"));
 			Assert.Empty(Engine.exceptions);
 		}
 	}

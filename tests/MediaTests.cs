@@ -11,12 +11,14 @@ public class MediaTests
 {
 	const string Url = "http://media.cdn.example/movies";
 
-	// A movie with audio carries a clip-less AudioSource; one without has none.
-	static string movieJson(bool audio, string extra)
+	// A movie with audio carries a clip-less AudioSource; one without has none. The media sits on
+	// a child, or on the bundle's root.
+	static string movieJson(bool audio, string extra, bool root = false)
 	{
-		return ("{'name':'Movie','position':[1,2,3],'scale':[2,2,2],'components':[{'type':'CloudBundle'}],'children':[{'name':'Screen','components':["
-			+ "{'type':'UnityEngine.MeshRenderer'}," + (audio ? "{'type':'UnityEngine.AudioSource'}," : "") + "{'type':'MMT.MobileMovieTexture'},"
-			+ "{'type':'LoadMMTFromWWW','url':'" + Url + "','file':'clip.mp4','useAudio':" + (audio ? "true" : "false") + ",'aFile':'clip.ogg','parentObject':''" + extra + "}]}]}").Replace('\'', '"');
+		string media = "{'type':'UnityEngine.MeshRenderer'}," + (audio ? "{'type':'UnityEngine.AudioSource'}," : "") + "{'type':'MMT.MobileMovieTexture'},"
+			+ "{'type':'LoadMMTFromWWW','url':'" + Url + "','file':'clip.mp4','useAudio':" + (audio ? "true" : "false") + ",'aFile':'clip.ogg','parentObject':''" + extra + "}";
+		return ("{'name':'Movie','position':[1,2,3],'scale':[2,2,2],'components':[{'type':'CloudBundle'}"
+			+ (root ? "," + media + "]}" : "],'children':[{'name':'Screen','components':[" + media + "]}]}")).Replace('\'', '"');
 	}
 
 	static string videoJson(string extra)
@@ -79,14 +81,16 @@ public class MediaTests
 
 	static T on<T>(GameObject go) where T : Component { return go.GetComponentInChildren<T>(); }
 
-	[Fact]
-	public void MovieAndAudioAreDownloadedThroughTheCloudBundleAndFollowTheMarker()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void MovieAndAudioAreDownloadedThroughTheCloudBundleAndFollowTheMarker(bool root)
 	{
 		using (World world = new World())
 		{
 			serve(world, "clip.mp4", "MOVIE");
 			serve(world, "clip.ogg", "AUDIO");
-			GameObject movie = cloud(world, "Movie", movieJson(true, ""));
+			GameObject movie = cloud(world, "Movie", movieJson(true, "", root));
 			MMT.MobileMovieTexture mmt = on<MMT.MobileMovieTexture>(movie);
 			AudioSource audio = on<AudioSource>(movie);
 			step(() => mmt.enabled && audio.isPlaying);
@@ -98,7 +102,7 @@ public class MediaTests
 			Assert.Equal("MOVIE", File.ReadAllText(mmt.Path));
 			Assert.Equal("AUDIO", File.ReadAllText(Path.Combine(world.Persistent, "clip.ogg")));
 			Assert.Equal("clip.ogg", audio.clip.name);
-			Assert.True(World.Get("Screen").GetComponent<MeshRenderer>().enabled);
+			Assert.True(on<MeshRenderer>(movie).enabled);
 			Assert.False(circleShown());
 
 			Host.Execute("track imageTarget0 lost");
