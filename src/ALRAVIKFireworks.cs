@@ -40,7 +40,7 @@ public class ALRAVIKFireworks : MonoBehaviour {
 		if(launchFirework){
 			curFireWorkDelay += Time.deltaTime;
 
-			if(curFireWorkDelay >= fireWorkDelay){
+			if(curFireWorkDelay >= fireWorkDelay && fireWorkPositions.Length > 0){
 				//generate random position an place fireworking
 				int randomPosition = Random.Range(0,fireWorkPositions.Length);
 				Transform newFireWork = (Transform) Instantiate(fireWorksPrefab, fireWorkPositions[randomPosition].position, Quaternion.identity);

@@ -41,7 +41,7 @@ public class CloudBundle : MonoBehaviour {
 		System.Type t = System.Type.GetType("MXFlAppAPI");
 		if (t != null) {
 			UnityEngine.Object comp = FindObjectOfType(t) as UnityEngine.Object;
-			FlAppAPI = GameObject.Find(comp.name);
+			FlAppAPI = (comp != null) ? GameObject.Find(comp.name) : null;
 			
 			if (FlAppAPI==null) {
 				Debug.LogError("Fatal Error: Can't find FlAppAPI object!");

@@ -64,6 +64,7 @@ public class CloudData : ScriptableObject {
 		supportLinux = false;
 		supportMacOS = false;
 		tempTargetID = string.Empty;
+		buildAllPlatforms = false;
 		version = -1;
 	}
 	
@@ -80,7 +81,7 @@ public class CloudData : ScriptableObject {
 		}
 		
 		CloudData copyObj =  null; 
-		copyObj = new CloudData();
+		copyObj = ScriptableObject.CreateInstance<CloudData>();
 		if(copyObj == null)
 		{
 			return null;

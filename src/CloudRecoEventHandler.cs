@@ -112,9 +112,13 @@ public class CloudRecoEventHandler : MonoBehaviour,
 		// api script assigns a start script with a given target link
 		System.Type type = System.Type.GetType("MXFlAppAPI");
 		// The API object is located by its type name, then looked up again by its GameObject name.
-		Object obj = FindObjectOfType(type);
-		GameObject flappApi = GameObject.Find(obj.name);
-		flappApi.SendMessage("OnNewSearchResult",gameObject);
+		Object obj = (type != null) ? FindObjectOfType(type) : null;
+		GameObject flappApi = (obj != null) ? GameObject.Find(obj.name) : null;
+		if (flappApi != null) {
+			flappApi.SendMessage("OnNewSearchResult",gameObject);
+		} else {
+			Debug.LogError("Error: Can't find FlAppAPI object!");
+		}
 		
 		
 		// Enable TargetFinder and create ImageTargetbehaviour
@@ -154,7 +158,7 @@ public class CloudRecoEventHandler : MonoBehaviour,
 				if(PlayerPrefs.GetInt(targetSearchResult.TargetName, -1) == -1){ // -1 is default value
 
 					//call 3d button script with given url from api
-					if(GameObject.Find("downloadContentButton") == null || GameObject.Find("waitForDownloading") == null){
+					if(GameObject.Find("downloadContentButton") == null || GameObject.Find("waitForDownloading") == null || GameObject.Find("downloadFailed") == null){
 						Debug.LogError("Error: Can't find needed 3d button in current scene!");
 					}else{
 						GameObject downloadContent = GameObject.Find("downloadContentButton");
@@ -179,7 +183,7 @@ public class CloudRecoEventHandler : MonoBehaviour,
 						
 					}
 
-				} else { //call flapp api to load bundle
+				} else if (flappApi != null) { //call flapp api to load bundle
 					// Set given content/url from server. In this case a recognized image target name
 					ArrayList parameters = new ArrayList();
 					parameters.Add( targetSearchResult.MetaData );

@@ -354,8 +354,7 @@ public class ControlTutorialPanel : MonoBehaviour
 			//	tween points
 			if(tutorialPages.Length >= 2)
 			{
-				// The layout needs a second page to measure panelDistance against. With one page,
-				// updateTutorialPages would index tutorialPages[1] and throw.
+				// The layout needs a second page to measure panelDistance against.
 				updateTutorialPages();
 			}
 			else
@@ -524,7 +523,7 @@ public class ControlTutorialPanel : MonoBehaviour
 			// screen-edge apart, and it needs at least two pages.
 			panelDistance = Mathf.Abs(tutorialPages[curPage].transform.localPosition.x - tutorialPages[0].transform.localPosition.x);
 		}
-		else
+		else if(tutorialPages.Length > 1)
 		{
 			panelDistance = Mathf.Abs(tutorialPages[curPage].transform.localPosition.x - tutorialPages[1].transform.localPosition.x);
 		}

@@ -125,9 +125,10 @@ public class FlApp3DButtonDownloadBundle : FlAppTap3DButton {
 		}	
 		
 		GameObject marker3Dbuttons = GameObject.Find ("Marker3DButtons");
-		// Moves the button under Marker3DButtons. downContentB is used here even when the lookup
-		// above returned null.
-		downContentB.transform.parent = marker3Dbuttons.transform;
+		// Moves the button under Marker3DButtons, when the lookup above found it.
+		if(downContentB != null) {
+			downContentB.transform.parent = marker3Dbuttons.transform;
+		}
 		
 		
 		// activate wait symbol

@@ -46,13 +46,13 @@ public class FlAppControlAnimation : FlAppOnTap
 	{
 		initOnTap();
 		
-		// Destroy only takes effect at the end of the frame, so the code below still runs, and
-		// with no Animation it fails at the foreach.
+		// Destroy only takes effect at the end of the frame, so initialization returns at once.
 		curAnim = (Animation) gameObject.GetComponent(typeof(Animation));
 		if(curAnim == null)
 		{
 			Debug.LogError("Fatal Error: GameObject "  + gameObject.name + " has no animation component, but a FlAppControlAnimation script attached!");
 			Destroy(this);
+			return;
 		}
 		
 		if(controlOnTapObject)
@@ -65,13 +65,14 @@ public class FlAppControlAnimation : FlAppOnTap
 			}
 		}
 		
-		// Uses the first object tagged MainCamera. With no such object, the [0] index throws
-		// before the null check.
-		mainCam = (Camera) GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponent(typeof(Camera));
+		// Uses the first object tagged MainCamera; with no such object there is no camera.
+		GameObject[] mainCams = GameObject.FindGameObjectsWithTag("MainCamera");
+		mainCam = (mainCams.Length > 0) ? (Camera) mainCams[0].GetComponent(typeof(Camera)) : null;
 		if(mainCam == null)
 		{
 			Debug.LogError("Fatal Error: No valid main camera in current scene!");
 			Destroy(this);
+			return;
 		}
 		
 		curTime = Time.time;
@@ -85,8 +86,8 @@ public class FlAppControlAnimation : FlAppOnTap
 			}
 			
 			animState.speed = animSpeed;
-			// Every state starts at animStartTime, which is a time in seconds on the state.
-			animState.time = animStartTime;
+			// Every state starts at animStartTime, a fraction of the clip (0.5 is half way).
+			animState.normalizedTime = animStartTime;
 			
 			stateCounter++;
 		}
@@ -133,9 +134,9 @@ public class FlAppControlAnimation : FlAppOnTap
 	
 				Ray ray = mainCam.ScreenPointToRay( new Vector3(pos.x, pos.y, 0.0f) );
 		
-				// Matching goes by collider name, so any collider with the same name also triggers
-				// this animation.
-				if (Physics.Raycast (ray, out hit) && hit.collider != null && hit.collider.name == curCollider.name)
+				// Matching goes by the collider itself, so another collider with the same name does
+				// not trigger this animation.
+				if (Physics.Raycast (ray, out hit) && hit.collider != null && hit.collider == curCollider)
 				{
 					if(pauseOnTap && !isPaused && curAnim.isPlaying)
 					{
@@ -158,7 +159,7 @@ public class FlAppControlAnimation : FlAppOnTap
 					
 					if(stopOnTap && curAnim.isPlaying)
 					{
-						curAnim[curState.name].time = animStartTime;
+						curAnim[curState.name].normalizedTime = animStartTime;
 						
 						curAnim.Sample();
 						curAnim[curState.name].enabled = false;
@@ -198,7 +199,7 @@ public class FlAppControlAnimation : FlAppOnTap
 						else
 						{
 							curAnim.Rewind();
-							curAnim[curAnim.clip.name].time = animStartTime;
+							curAnim[curAnim.clip.name].normalizedTime = animStartTime;
 							
 							curAnim.Play();
 							isStop = false;
@@ -269,7 +270,7 @@ public class FlAppControlAnimation : FlAppOnTap
 				
 				if(stopOnTap && curAnim.isPlaying)
 				{
-					curAnim[curState.name].time = animStartTime;
+					curAnim[curState.name].normalizedTime = animStartTime;
 					
 					curAnim.Sample();
 					curAnim[curState.name].enabled = false;
@@ -305,7 +306,7 @@ public class FlAppControlAnimation : FlAppOnTap
 					else
 					{
 						curAnim.Rewind();
-						curAnim[curAnim.clip.name].time = animStartTime;
+						curAnim[curAnim.clip.name].normalizedTime = animStartTime;
 							
 						curAnim.Play();
 						isStop = false;

@@ -28,10 +28,11 @@ public class FlAppControlParticleSystem : FlAppOnTap {
 	    initOnTap();
 		// Children are included, so one tap drives the whole effect hierarchy.
 		particleObjects = (ParticleSystem[]) gameObject.GetComponentsInChildren<ParticleSystem>();
-		if (particleObjects == null)
+		if (particleObjects == null || particleObjects.Length == 0)
 		{ // error, no particle system as component
 			Debug.LogError("Fatal Error: GameObject "+gameObject.name+" and/or children has no particle system components, but a FlAppControlParticleSystem script attached!");
 			Destroy(this);
+			return;
 		}
 		
 		// find collider on object
@@ -46,11 +47,13 @@ public class FlAppControlParticleSystem : FlAppOnTap {
 		}		
 		
 		// find main camera in scene
-		mainCam = GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponent(typeof(Camera)) as Camera; 
+		GameObject[] mainCams = GameObject.FindGameObjectsWithTag("MainCamera");
+		mainCam = (mainCams.Length > 0) ? mainCams[0].GetComponent(typeof(Camera)) as Camera : null; 
 		if (mainCam == null)
 		{ // error, no valid main camera in scene
 			Debug.LogError("Fatal Error: No valid main camera in current scene!");
 			Destroy(this);
+			return;
 		}
 		
 		// init
@@ -81,8 +84,9 @@ public class FlAppControlParticleSystem : FlAppOnTap {
 			{
 				RaycastHit hit = new RaycastHit();		
 				Ray ray = mainCam.ScreenPointToRay(new Vector3(pos.x, pos.y, 0));
-				// The match is by collider name, so any collider with the same name also counts.
-				if(Physics.Raycast(ray,out hit)&& hit.collider!=null && hit.collider.name == curCollider.name)
+				// The match is by the collider itself, so another collider with the same name does
+				// not count.
+				if(Physics.Raycast(ray,out hit)&& hit.collider!=null && hit.collider == curCollider)
 				{
 					// apply features		
 					bool changePause = false; bool changeStop = false;

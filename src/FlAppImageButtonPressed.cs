@@ -27,8 +27,9 @@ using UnityEngine;
 		if(imageButton == null)
 		{
 			Debug.LogError("Error: Detected image button pressed script, without a image button script attachted in game object" + gameObject.name + "! Remove script from object!");
-			// Destroy is deferred, so the next line still runs on a null imageButton.
+			// Destroy is deferred, so return before the next line runs on a null imageButton.
 			Destroy(this);
+			return;
 		}
 		
 		// The handler is removed before it is added, so calling initScript again does not

@@ -195,7 +195,7 @@ public class GUIManager : MonoBehaviour {
 		UISprite sp = null;
 
 		// An empty atlas returns null before any widget is created, so callers must check the
-		// result; createSelectionPanel does not.
+		// result.
 		if(guiAtlas.spriteList.Count <= 0) {
 			Debug.LogError("Cant create sprite! No sprite within current atlas!");
 			return null;
@@ -321,6 +321,26 @@ public class GUIManager : MonoBehaviour {
 		o.color = c;
 	}
 
+	// Returns the anchor for a new element: guiParent for an empty name, else the last child of
+	// guiParent with that name, as createLabel and createSprite look it up (guiParent when none).
+	GameObject getAnchor(string anchor) {
+		if(anchor == string.Empty) {
+			return guiParent;
+		}
+		Component[] children = guiParent.GetComponentsInChildren(typeof(Transform));
+		int index = -1;
+		for(int ii = 0; ii < children.Length; ii++) {
+			if(children[ii].name == anchor) {
+				index = ii;
+			}
+		}
+		if(index == -1) {
+			Debug.LogWarning("Cant find anchor: " + anchor + "!");
+			return guiParent;
+		}
+		return children[index].gameObject;
+	}
+
 	//
 	//
 	//ImageButton functions
@@ -336,10 +356,6 @@ public class GUIManager : MonoBehaviour {
 	//returns the created image button or null
 	GameObject createImageButton(GameObject sender, string spriteName, string caption, Vector2 pos, string anchor="") {
 	
-		//create a new child game object to use as ui element container
-		GameObject imageButton = NGUITools.AddChild(guiParent);
-		imageButton.name = spriteName + "_imageButton";
-		
 		//now check if the sprite is available an create a new object for the sprite
 		//create new sprite
 		if(guiAtlas.spriteList.Count <= 0) {
@@ -359,6 +375,10 @@ public class GUIManager : MonoBehaviour {
 			Debug.LogError("Can not create image button ! " + spriteName + " does not exists in current atlas!");
 			return null;
 		}
+		
+		//create a new child game object of the anchor to use as ui element container
+		GameObject imageButton = NGUITools.AddChild(getAnchor(anchor));
+		imageButton.name = spriteName + "_imageButton";
 		
 		//When all is okay create a new gui sprite, label and image button script for the button
 		UISprite sp = NGUITools.AddWidget<UISprite>(imageButton);
@@ -618,7 +638,7 @@ public class GUIManager : MonoBehaviour {
 		// also renders and raycasts them.
 		panel.layer = guiParent.layer;
 		Transform t = panel.transform;
-		t.parent = guiParent.transform;
+		t.parent = getAnchor(curParent).transform;
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		t.localScale = Vector3.one;
@@ -691,7 +711,13 @@ public class GUIManager : MonoBehaviour {
 			
 			// The background is first created under guiParent and then reparented to the item, so
 			// its local position is reinterpreted under the item.
-			spback = createSprite(gameObject, guiSelecBack, new Vector2(0,0), string.Empty).GetComponent<UISprite>();
+			GameObject back = createSprite(gameObject, guiSelecBack, new Vector2(0,0), string.Empty);
+			if(back == null) {
+				// createSprite has logged why; the half-built panel is removed.
+				Destroy(panel);
+				return;
+			}
+			spback = back.GetComponent<UISprite>();
 			setSpriteType(gameObject, spback.gameObject, 1);
 			spback.gameObject.transform.parent = itemObj.transform;
 			

@@ -40,10 +40,10 @@ public class GUIScaleToFillScreen : MonoBehaviour {
 			sprite.height = screenH;
 		}
 		else {
-			// If only one maximum is exceeded, both are taken, so a zero maximum can produce a
-			// zero-sized sprite.
-			sprite.width = maxW;
-			sprite.height = maxH;
+			// Each side is clamped to its own maximum, so a zero maximum can produce a zero-sized
+			// sprite.
+			sprite.width = Mathf.Min(screenW, maxW);
+			sprite.height = Mathf.Min(screenH, maxH);
 		}	
 	}
 	

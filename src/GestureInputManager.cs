@@ -272,8 +272,7 @@ public class GestureInputManager : MonoBehaviour
         if (existenceTest != null)
         {
             Debug.Log("Error: Pinch Recognizer allready exists for " + sender.name + "!");
-            // Unlike the tap case, there is no removal before adding, so each repeat call adds
-            // another OnPinch and the handler then runs once more per pinch.
+            // As in the tap case, removing before adding keeps the handler subscribed once.
             script = (FlAppScale)sender.GetComponent(typeof(FlAppScale));
             if (script == null)
             {
@@ -281,6 +280,7 @@ public class GestureInputManager : MonoBehaviour
                 return;
             }
             
+            this.FlAppPinch -= script.OnPinch;
             this.FlAppPinch += script.OnPinch;
             
             return;
@@ -348,7 +348,8 @@ public class GestureInputManager : MonoBehaviour
                 return;
             }
 
-            // Each repeat call adds another OnTwist, just as with pinch.
+            // Removing before adding keeps OnTwist subscribed once, just as with pinch.
+            this.FlAppTwist -= script.OnTwist;
             this.FlAppTwist += script.OnTwist;
 
             return;

@@ -38,6 +38,7 @@ public class HandleAnimation : FlAppOnTap {
 		{ // error, no animation
 			Debug.LogError("Fatal Error: GameObject "+name+" has no animation component, but a FlAppControlAnimation script attached!");
 			Destroy(this);
+			return;
 		}
 		
 		if(controlOnTapObject)
@@ -51,11 +52,13 @@ public class HandleAnimation : FlAppOnTap {
 		}
 		
 		// find main camera in scene
-		mainCam = GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponent<Camera>(); 
+		GameObject[] mainCams = GameObject.FindGameObjectsWithTag("MainCamera");
+		mainCam = (mainCams.Length > 0) ? mainCams[0].GetComponent<Camera>() : null; 
 		if (mainCam == null)
 		{ // error, no main camera
 			Debug.LogError("Fatal Error: No valid main camera in current scene!");
 			Destroy(this);
+			return;
 		}
 		
 		// init curAnim, speed, start time, selection
@@ -172,8 +175,9 @@ public class HandleAnimation : FlAppOnTap {
 			{
 				RaycastHit hit = new RaycastHit();		
 				Ray ray = mainCam.ScreenPointToRay(new Vector3(pos.x, pos.y, 0));
-				// The hit collider is matched by name, not by reference.
-				if(Physics.Raycast(ray,out hit)&& hit.collider!=null && hit.collider.name == curCollider.name)
+				// The hit collider is matched by reference, so a copy of this object with the same
+				// name does not count.
+				if(Physics.Raycast(ray,out hit)&& hit.collider!=null && hit.collider == curCollider)
 				{
 					// apply features		
 					handleTap();

@@ -33,8 +33,8 @@ public class HandleSelection : MonoBehaviour{
 	{
         Debug.Log("Select!"+index);
 		if(objects == null){ return; }
-		// handle object(s)/exit if only one object
-		if(objects.Length == 1){ return; }
+		// handle object(s)/exit if at most one object
+		if(objects.Length <= 1){ return; }
 		// handle index bounds
 		if(index < 0){ index=0; }
 		else if(index >= objects.Length){ index=objects.Length-1; }
@@ -49,8 +49,8 @@ public class HandleSelection : MonoBehaviour{
 	{
         Debug.Log("Forward!"+objIndex);
 		if(objects == null){ return; }
-		// handle object(s)/exit if only one object
-		if(objects.Length == 1){ return; }
+		// handle object(s)/exit if at most one object
+		if(objects.Length <= 1){ return; }
 		SearchSelectFunction(false, objIndex);
 		// Wraps around: with three entries, forward from 2 goes to 0.
 		if(objIndex+1 < objects.Length){ objIndex++; }
@@ -62,8 +62,8 @@ public class HandleSelection : MonoBehaviour{
 	{
         Debug.Log("Backward!"+objIndex);
 		if(objects == null){ return; }
-		// handle object(s)/exit if only one object
-		if(objects.Length == 1){ return; }
+		// handle object(s)/exit if at most one object
+		if(objects.Length <= 1){ return; }
 		SearchSelectFunction(false, objIndex);
 		// Backward from 0 wraps to the last entry.
 		if(objIndex-1 >= 0){ objIndex--; }

@@ -89,6 +89,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 	private AnimateWaitCircle waitCircle;
 	private	bool markerFound;
 	private bool deleteOnStartup = false;
+	private bool deleteAOnStartup = false;
 	
 	private float curPauseTime;
 	
@@ -126,6 +127,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 		
 		if (delete) {
 			deleteOnStartup = true;
+			deleteAOnStartup = true;
 		}
 		
 		curPauseTime = 0.0f;
@@ -198,9 +200,10 @@ public class LoadMMTFromWWW: MonoBehaviour
 			
 			curPauseTime += Time.deltaTime;
 			
-			// The timer is reset only in OnMarkerFound, so it builds up over every paused frame
-			// since the last time the marker was found.
+			// The timer is reset in OnMarkerFound and after each stop, so every pause gets the full
+			// maxPauseTime.
 			if (curPauseTime >= maxPauseTime) { // if to much time
+				curPauseTime = 0.0f;
 				movieMT.Pause = false;
 				movieMT.Stop ();
 				
@@ -290,7 +293,9 @@ public class LoadMMTFromWWW: MonoBehaviour
 		// asset manager is asked instead.
 		fileExists = checkFileInAPK(file, out offset, out length);
 		
-		if (fileExists) { // use rawfile
+		// With delete, the copy that the startup download put in the cache is used in place of a
+		// packaged file.
+		if (fileExists && (delete == false || deleteOnStartup == true)) { // use rawfile
 			Debug.Log("VIDEO RAWFILE EXISTS");
 			// A packaged file cannot be deleted. With delete on startup, the cache path is chosen
 			// instead, and the file is downloaded into it.
@@ -334,9 +339,8 @@ public class LoadMMTFromWWW: MonoBehaviour
 			
 			raw = false;
 			doc = false;	
-			// Cleared after the first delete. If the video check clears it first, the audio check
-			// that follows never deletes in this run, and the same holds the other way round.
-			deleteOnStartup = false;
+			// deleteOnStartup is cleared once the new copy is downloaded, so the check that
+			// Download runs again still asks for it.
 			
 			Debug.Log("vDEL: "+localFile);	
 			Debug.Log("VIDEO DOWNLOAD NEEDED");
@@ -368,7 +372,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 			
 			if (fileExists) { // use rawfile
 				Debug.Log("AUDIO RAWFILE EXISTS");
-				if (delete == true && deleteOnStartup == true) {
+				if (delete == true && deleteAOnStartup == true) {
 					delA = true;
 					localAFile = docAFile;
 				}
@@ -381,7 +385,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 			}
 			else if (System.IO.File.Exists(docAFile)) { // use docfile
 				Debug.Log("AUDIO DOCFILE EXISTS");
-				if (delete == true && deleteOnStartup == true) {
+				if (delete == true && deleteAOnStartup == true) {
 					delA = true;
 				}
 				else {
@@ -404,15 +408,15 @@ public class LoadMMTFromWWW: MonoBehaviour
 			Debug.Log("aRAW: "+rawAFile);
 			Debug.Log("aLOCAL: "+localAFile);
 			
-			if (delete == true && delA == true && deleteOnStartup == true) { // delete only if not loaded before
-				if (docA == true) {
+			if (delete == true && delA == true && deleteAOnStartup == true) { // delete only if not loaded before
+				// Also a cached copy of a packaged file, so that DownloadAudio fetches a new one.
+				if (System.IO.File.Exists(localAFile)) {
 					System.IO.File.Delete(localAFile);
 				}
 				
 				audioC = null;
 				rawA = false;
 				docA = false;	
-				deleteOnStartup = false;
 				
 				Debug.Log("aDEL: "+localAFile);
 				Debug.Log("AUDIO DOWNLOAD NEEDED");
@@ -554,6 +558,10 @@ public class LoadMMTFromWWW: MonoBehaviour
 			if(File.Exists(localAFile)) {
 				url_file = "file://" + localAFile;
 			}
+			else if(rawA == true) {
+				// Inside the Android package: streamingAssetsPath is already a URL.
+				url_file = localAFile;
+			}
 			else {
 				url_file = remoteAFile;
 			}
@@ -684,8 +692,10 @@ public class LoadMMTFromWWW: MonoBehaviour
 			{
 				Debug.Log("STREAM READY "+progV+" | "+progA);
 				// The raw bytes are cached before decoding, so the next run finds the file even if
-				// decoding fails.
-				System.IO.File.WriteAllBytes(localAFile, www.bytes);
+				// decoding fails. A packaged file is not written.
+				if(rawA == false) {
+					System.IO.File.WriteAllBytes(localAFile, www.bytes);
+				}
 				
 				audioC = www.GetAudioClip (false, false);
 				if(audioC!=null) 
@@ -693,6 +703,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 					audioC.name = aFile;
 					
 					audioReady = true;
+					deleteAOnStartup = false;
 					Debug.Log("STREAM SAVED: "+audioC.name);
 				}
 				else{					
@@ -708,6 +719,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 					enableWaitCircle(false);
 				}
 			}
+			www.Dispose();
 		}
 		else {
 			Debug.Log("AUDIO EXISTS ALREADY: "+localAFile);
@@ -842,7 +854,8 @@ public class LoadMMTFromWWW: MonoBehaviour
 					Debug.Log("VIDEO DOWNLOAD ABORTED!");
 				}
 				
-				load_error = true;
+				// A lost marker has cleared the error already, so the next sighting tries again.
+				load_error = markerFound;
 				allowDownload = false;
 				
 				videoReady=false;
@@ -861,6 +874,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 					
 					Debug.Log("VIDEO FILE EXIST "+localFile);
 					videoReady=true;
+					deleteOnStartup = false;
 					
 				}
 				else{					
@@ -875,6 +889,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 				}
 				
 			}
+			www.Dispose();
 		}
 		else {
 			Debug.Log("VIDEO EXISTS ALREADY: "+localFile);

@@ -88,8 +88,8 @@ public class LoadVideoFromWWW : MonoBehaviour
 		videoPB = video.GetComponent<VideoPlaybackBehaviour>();
 		markerFound = true;
 		
-		// deleteOnStartup makes the delete option apply once: checkLocalVideo clears it after the
-		// first deletion pass.
+		// deleteOnStartup makes the delete option apply once: Download clears it once the new copy
+		// is saved.
 		if (delete == true)
 		{
 			deleteOnStartup = true;
@@ -169,12 +169,14 @@ public class LoadVideoFromWWW : MonoBehaviour
 	{
 		Debug.Log("--> LoadVideoFromWWW:OnMarkerFound 0");
 		
+		// Set first, so a video that became ready while the marker was lost is shown now.
+		markerFound = true;
+		
 		if(bundleDownloaded && !load_error)
 		{
 			checkVideos();
 		}
 		
-		markerFound = true;
 		curPauseTime = 0;
 		
 		Debug.Log("--> LoadVideoFromWWW:OnMarkerFound 1");
@@ -228,7 +230,9 @@ public class LoadVideoFromWWW : MonoBehaviour
 		// streamingAssetsPath points inside the package and File.Exists cannot see it there.
 		exist = checkFileInAPK(file, out offset, out length);
 				
-		if(exist)
+		// With delete, the copy that the startup download put in the cache is used in place of a
+		// packaged video.
+		if(exist && (!delete || deleteOnStartup))
 		{
 			// When deletion is requested, a packaged video is not used. Its target becomes the
 			// persistent copy, and raw is cleared below, which forces a fresh download.
@@ -279,8 +283,6 @@ public class LoadVideoFromWWW : MonoBehaviour
 			}
 			raw = false;
 			doc = false;
-			
-			deleteOnStartup = false;
 		}
 	}
 
@@ -436,6 +438,7 @@ public class LoadVideoFromWWW : MonoBehaviour
 				if(System.IO.File.Exists(localFile))
 				{
 					videoReady = true;
+					deleteOnStartup = false;
 				}
 				else
 				{
@@ -444,6 +447,7 @@ public class LoadVideoFromWWW : MonoBehaviour
 					videoReady = false;
 				}
 			}
+			www.Dispose();
 		}
 		else
 		{

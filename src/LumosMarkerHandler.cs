@@ -52,7 +52,7 @@ public class LumosMarkerHandler : MonoBehaviour {
 					fps_old = fps + fps_old;
 				} else {
 					fps_ave = fps;
-					fps_old = 0f;
+					fps_old = fps;
 				}
 				fps_counter++;
 				

@@ -171,9 +171,9 @@ public class MXFlAppAPI : MonoBehaviour {
             }
         }
 
-        if ((System.DateTime.Now - this.lastTime).Seconds > 0)
+        if ((System.DateTime.Now - this.lastTime).TotalSeconds > 0)
         {
-            this.globalPastSeconds += (System.DateTime.Now - this.lastTime).Seconds;
+            this.globalPastSeconds += (float)(System.DateTime.Now - this.lastTime).TotalSeconds;
             this.lastTime = System.DateTime.Now;
         }
 
@@ -223,6 +223,7 @@ public class MXFlAppAPI : MonoBehaviour {
             
             // TEST WITH ANOTHER GOOGLE
             url = "http://www.google.com/";
+            testInternet.Dispose();
             testInternet = new WWW(url);
 
             yield return testInternet;
@@ -255,6 +256,7 @@ public class MXFlAppAPI : MonoBehaviour {
                     qr.enabled = false;
                 }
 
+                testInternet.Dispose();
                 activeConnection = false;
                 globalPastSeconds = 0f;
                 isTestConnection = false;
@@ -263,8 +265,9 @@ public class MXFlAppAPI : MonoBehaviour {
             }
 
         }
-        else if (testInternet.error == null)
+        if (testInternet.error == null)
         {
+            testInternet.Dispose();
             m_FirstTest = false;
             globalPastSeconds = 0f;
             isTestConnection = false;
@@ -342,6 +345,15 @@ public class MXFlAppAPI : MonoBehaviour {
         }
 
         Debug.Log("---> MXFlAppAPI::loadCloudBundle_intern(String metaData, Transform parent) - 1");
+
+        if (bundleVersionRequest.error != null)
+        {
+            Debug.Log("Error: Can't get bundle versions from url: " + bundleVersionURL + "! Error Message: " + bundleVersionRequest.error);
+            m_DownloadInPorgress = false;
+            downloadContent.SendMessage("OnDownloadFailed", this.gameObject);
+            yield return false;
+            yield break;
+        }
 
         JSONObject bundleVersions = new JSONObject(bundleVersionRequest.text);
 
@@ -591,7 +603,7 @@ public class MXFlAppAPI : MonoBehaviour {
 
             currentURL = string.Empty;
 
-            if (cloudObjectPerfab.GetComponents(typeof(FlAppScript)) == null)
+            if (cloudObjectPerfab.GetComponents(typeof(FlAppScript)).Length == 0)
             {
                 Debug.LogWarning("Warning: No FlAppScript attached to cloud bundle object : " + bundleName + "!");
             }

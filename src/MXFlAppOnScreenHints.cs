@@ -24,27 +24,31 @@ public class MXFlAppOnScreenHints : MonoBehaviour {
 	//Startup
 	void Start () {
 		//Find the flappApi reference
-		flappApi = (MXFlAppAPI)FindObjectsOfType(typeof(MXFlAppAPI))[0];
+		flappApi = (MXFlAppAPI)FindObjectOfType(typeof(MXFlAppAPI));
 		if(flappApi == null) {
 			Debug.LogError("Fatal Error: Can't find FlAppApi object reference!");
 			Destroy(this);
+			return;
 		}
 
 		if(ScreenHints.Length < 1) {
 			Debug.LogError("Error: No screen hints were set in the inspector!");
 			Destroy(this);
+			return;
 		}
 
 		hintLabel = (UILabel)gameObject.GetComponent(typeof(UILabel));
 		if(hintLabel == null) {
 			Debug.LogError("Fatal Error: Can't find UILabel component for game object " + gameObject.name + "!");
 			Destroy(this);
+			return;
 		}
 
 		tweenScript = (TweenAlpha)gameObject.GetComponent(typeof(TweenAlpha));
 		if(tweenScript == null) {
 			Debug.LogError("Fatal Error: Can't find TweenAlpha component for game object " + gameObject.name + "!");
 			Destroy(this);
+			return;
 		}
 
 		// The lower end of the tween is the hidden level, whichever way the tween runs.
@@ -72,8 +76,9 @@ public class MXFlAppOnScreenHints : MonoBehaviour {
 					int index = Random.Range(0, ScreenHints.Length);
 
 					// Drawing the same index as last time skips this frame, and the delay stays
-					// past its limit, so a fresh hint is tried next frame.
-					if(lastHint != index) {
+					// past its limit, so a fresh hint is tried next frame. A single hint is always
+					// shown again.
+					if(lastHint != index || ScreenHints.Length == 1) {
 	
 						showHint = true;					
 						hintLabel.text = ScreenHints[index];

@@ -98,8 +98,8 @@ public class MXFlAppSampleTrackableEventHandler : MonoBehaviour,
 
 
 	/// <summary>
-	/// Each call creates a fresh marker instance. OnTrackingLost destroys it, so at most one exists
-	/// per detection period.
+	/// Each call creates a fresh marker instance in place of the last one. OnTrackingLost destroys
+	/// it, so at most one exists per detection period.
 	/// </summary>
 	private void OnTrackingFound()
 	{
@@ -147,6 +147,7 @@ public class MXFlAppSampleTrackableEventHandler : MonoBehaviour,
 			component.enabled = true;
 		
 		//create and attach marker object
+		Destroy(markerObject);
 		markerObject = (GameObject) Instantiate (markerObjectPrefab, new Vector3(0,0,0), Quaternion.identity);
 		markerObject.transform.parent = gameObject.transform; //set the created marker object as a child of this node, that it's transformed with the image target
 

@@ -51,6 +51,7 @@ public class TargetData : ScriptableObject {
 		// -1 marks unset. Tracking quality is otherwise 0 to 5, and curCloudBundle -1 means no
 		// associated cloud bundle.
 		trackingQuality = -1;
+		fileExtention = string.Empty;
 		curCloudBundle = -1;
 		isPending = false;
 		isCreated = false;
@@ -68,11 +69,11 @@ public class TargetData : ScriptableObject {
 			Debug.LogError("TargetData: Source cant be null!");
 			return null;
 		}
-		TargetData dest = new TargetData();
+		TargetData dest = ScriptableObject.CreateInstance<TargetData>();
 
 		if(dest == null)
 		{
-			dest = new TargetData();
+			dest = ScriptableObject.CreateInstance<TargetData>();
 			if(dest == null)
 			{
 				Debug.LogError("TargetData: Destinaton cant be null!");

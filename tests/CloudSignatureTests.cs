@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using UnityEngine;
 using Xunit;
 
 // Jobs 26-28: the cloud request signature, copies of cloud and target records, Nullable as a condition.
@@ -63,7 +64,7 @@ public class CloudSignatureTests
 	[Fact]
 	public void CloudDataCopyIsANewRecordWithItsOwnMetadata()
 	{
-		CloudData source = new CloudData();
+		CloudData source = ScriptableObject.CreateInstance<CloudData>();
 		source.init();
 		source.id = 7; source.ftpServer = "ftp"; source.subfolder = "ID1578"; source.metaData = new byte[] { 1, 2, 3 };
 		source.supportAndroid = true; source.buildAllPlatforms = true; source.version = 4; source.tempTargetID = "tmp";
@@ -72,6 +73,7 @@ public class CloudSignatureTests
 		Assert.Equal((7, "ftp", "ID1578", true, true, 4, "tmp"), (copy.id, copy.ftpServer, copy.subfolder, copy.supportAndroid, copy.buildAllPlatforms, copy.version, copy.tempTargetID));
 		Assert.NotSame(source.metaData, copy.metaData);
 		Assert.Equal(source.metaData, copy.metaData);
+		Assert.False(World.Logged("CloudData was made with new"));
 	}
 
 	[Fact]
@@ -83,7 +85,7 @@ public class CloudSignatureTests
 	[Fact]
 	public void CloudDataCopySharesEmptyMetadata()
 	{
-		CloudData source = new CloudData();
+		CloudData source = ScriptableObject.CreateInstance<CloudData>();
 		source.metaData = new byte[0];
 		Assert.Same(source.metaData, CloudData.copy(source).metaData);
 	}
@@ -91,7 +93,7 @@ public class CloudSignatureTests
 	[Fact]
 	public void TargetDataCopyIsANewRecordWithItsOwnMetadata()
 	{
-		TargetData source = new TargetData();
+		TargetData source = ScriptableObject.CreateInstance<TargetData>();
 		source.init();
 		source.id = "t1"; source.name = "Castle"; source.width = 2.5f; source.trackingQuality = 5; source.fileExtention = "jpg";
 		source.curCloudBundle = 3; source.isCreated = true; source.metaData = new byte[] { 9, 8 };
@@ -100,6 +102,7 @@ public class CloudSignatureTests
 		Assert.Equal(("t1", "Castle", 2.5f, 5, "jpg", 3, true), (copy.id, copy.name, copy.width, copy.trackingQuality, copy.fileExtention, copy.curCloudBundle, copy.isCreated));
 		Assert.NotSame(source.metaData, copy.metaData);
 		Assert.Equal(source.metaData, copy.metaData);
+		Assert.False(World.Logged("TargetData was made with new"));
 	}
 
 	[Fact]
@@ -111,7 +114,7 @@ public class CloudSignatureTests
 	[Fact]
 	public void TargetDataCopyTurnsEmptyMetadataIntoNull()
 	{
-		TargetData source = new TargetData();
+		TargetData source = ScriptableObject.CreateInstance<TargetData>();
 		source.metaData = new byte[0];
 		Assert.Null(TargetData.copy(source).metaData);
 	}

@@ -52,6 +52,8 @@ public class ContentTests
 			w.Frames(2);
 			World.Get("GestureManager").SendMessage("createSingleTap", castle);
 			World.Get("GestureManager").SendMessage("createSwipeGesture", castle);
+			World.Get("GestureManager").SendMessage("createScaleGesture", castle);
+			World.Get("GestureManager").SendMessage("createRotateGesture", castle);
 			foreach (string kind in new[] { "_singleTapReco", "_pinchReco", "_twistReco", "_swipeReco" })
 				Assert.Single(GameObject.FindObjectsOfType(typeof(GameObject)), o => o.name == "Castle" + kind);
 			Run("pinch Updated 1", "twist Updated 90", "swipe down", "tap 400 240");
@@ -196,6 +198,14 @@ public class ContentTests
 			Assert.Equal("a", Playing(anims[0]));
 			Steps(w, anims[1], "a", "-", "a", "~-", "b", "~-", "c", "~-", "a");
 			Steps(w, anims[2], "a", "b", "c", "a");
+			// A copy with the same name is not moved by a tap on the first.
+			GameObject twin = Content("PauseAnim", 650);
+			Animation twinAnim = Animated(twin, 3, "a");
+			twin.AddComponent<HandleAnimation>();
+			twin.SetActive(true);
+			Wait(w, 1.1f);
+			Run("tap 150 240");
+			Assert.Equal("-", Playing(twinAnim));
 			Assert.Empty(Engine.exceptions);
 		}
 	}
@@ -388,6 +398,9 @@ public class ContentTests
 			Run("track BuiltInTarget lost", "wait 0.1");
 			Assert.Null(World.Get("BuiltInMarker(Clone)"));
 			Assert.False(content.GetComponent<Renderer>().enabled);
+			// Found twice without a loss: still one marker, gone with the loss.
+			Run("track BuiltInTarget found", "track BuiltInTarget found", "wait 0.1", "track BuiltInTarget lost", "wait 0.1");
+			Assert.Null(World.Get("BuiltInMarker(Clone)"));
 			Assert.Empty(Engine.exceptions);
 		}
 	}

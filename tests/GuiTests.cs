@@ -164,6 +164,14 @@ public class GuiTests
 			}
 			Assert.Subset(new HashSet<string>(hints.ScreenHints), new HashSet<string>(shownHints));
 			for (int i = 1; i < shownHints.Count; i++) Assert.NotEqual(shownHints[i - 1], shownHints[i]);
+			// A single hint shows again and again.
+			hints.ScreenHints = new[] { "Only" };
+			for (int i = 0; i < 2; i++)
+			{
+				until(world, () => label.color.a == 0);
+				until(world, () => label.color.a == 1);
+				Assert.Equal("Only", label.text);
+			}
 
 			Host.Execute("send FlAppAPI OnTrackingFound");
 			until(world, () => label.color.a == 0);
@@ -236,6 +244,9 @@ public class GuiTests
 			Host.Execute("screen 1280 800 LandscapeLeft");
 			Engine.Frame(0.02f);
 			Assert.Equal(new[] { 1024, 768 }, new[] { fill.width, fill.height });
+			Host.Execute("screen 800 1000 Portrait");
+			Engine.Frame(0.02f);
+			Assert.Equal(new[] { 800, 768 }, new[] { fill.width, fill.height });
 			Assert.Empty(Engine.exceptions);
 		}
 		finally { Host.Execute("screen 800 480 LandscapeLeft 0"); }
@@ -310,6 +321,12 @@ public class GuiTests
 			Assert.Null(second.panel);
 			Assert.True(World.Logged("An selection panel object allready exists"));
 			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(UIPanel)));
+
+			// An anchor name places the panel under that child of the GUI parent.
+			UnityEngine.Object.Destroy(panel);
+			world.Frames(1);
+			World.Get("GUIManager").SendMessage("createSelectionPanel", new System.Collections.ArrayList { rooms.gameObject, "CurrentScreen", new[] { 1, 2 } });
+			Assert.Equal("CurrentScreen", World.Get("SelectionPanel").transform.parent.name);
 			Assert.Empty(Engine.exceptions);
 		}
 	}
@@ -330,16 +347,15 @@ public class GuiTests
 			requester("Rooms", "Room");
 			world.Frames(1);
 			Assert.True(World.Logged("Can not creating sprite! Missing does not exists in current atlas!"));
-			// As first written: the failed lookup's null is used at once and throws.
-			Assert.IsType<NullReferenceException>(Assert.Single(Engine.exceptions));
+			// The half-built panel is removed again.
+			Assert.Null(World.Get("SelectionPanel"));
 
-			UnityEngine.Object.Destroy(World.Get("SelectionPanel"));
-			world.Frames(1);
 			gui.guiAtlas.spriteList.Clear();
 			requester("Rooms2", "Room");
 			world.Frames(1);
 			Assert.True(World.Logged("Cant create sprite! No sprite within current atlas!"));
-			Assert.Equal(2, Engine.exceptions.Count);
+			Assert.Null(World.Get("SelectionPanel"));
+			Assert.Empty(Engine.exceptions);
 			Assert.Null(none.panel);
 		}
 	}

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -138,12 +140,14 @@ public class MediaTests
 		}
 	}
 
-	[Fact]
-	public void DeleteDownloadsTheCachedMovieAgainOncePerRun()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void DeleteDownloadsTheCachedOrPackagedMovieAgainOncePerRun(bool packaged)
 	{
 		using (World world = new World())
 		{
-			File.WriteAllText(Path.Combine(world.Persistent, "clip.mp4"), "OLD");
+			File.WriteAllText(Path.Combine(packaged ? world.Streaming : world.Persistent, "clip.mp4"), "OLD");
 			serve(world, "clip.mp4", "NEW");
 			GameObject movie = place(world, movieJson(false, ",'delete':true"));
 			step(() => on<MMT.MobileMovieTexture>(movie).enabled);
@@ -152,6 +156,7 @@ public class MediaTests
 			movie.BroadcastMessage("OnMarkerLost");
 			movie.BroadcastMessage("OnMarkerFound");
 			world.Frames(5);
+			Assert.Equal("NEW", File.ReadAllText(on<MMT.MobileMovieTexture>(movie).Path));
 			Assert.Equal(1, count("START VIDEO DOWNLOAD"));
 			Assert.Empty(Engine.exceptions);
 		}
@@ -177,6 +182,33 @@ public class MediaTests
 			Assert.True(on<MeshRenderer>(movie).enabled);
 			Assert.False(circleShown());
 			Assert.Empty(Engine.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AMovieDownloadCutByTheLostMarkerRunsAgainOnTheNextSighting()
+	{
+		using (World world = new World())
+		{
+			// A proxy that takes the request and never answers.
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			try
+			{
+				Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+				GameObject movie = place(world, movieJson(false, ""));
+				step(() => World.Logged("START VIDEO DOWNLOAD"));
+				movie.BroadcastMessage("OnMarkerLost");
+				step(() => World.Logged("VIDEO DOWNLOAD ABORTED!"));
+
+				Environment.SetEnvironmentVariable("HTTP_PROXY", world.Cdn.Url);
+				serve(world, "clip.mp4", "MOVIE");
+				movie.BroadcastMessage("OnMarkerFound");
+				step(() => on<MMT.MobileMovieTexture>(movie).enabled);
+				Assert.Equal(2, count("START VIDEO DOWNLOAD"));
+				Assert.Empty(Engine.exceptions);
+			}
+			finally { silent.Stop(); }
 		}
 	}
 
@@ -238,12 +270,14 @@ public class MediaTests
 		}
 	}
 
-	[Fact]
-	public void DeleteDownloadsTheCachedVideoAgainOncePerRun()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void DeleteDownloadsTheCachedOrPackagedVideoAgainOncePerRun(bool packaged)
 	{
 		using (World world = new World())
 		{
-			File.WriteAllText(Path.Combine(world.Persistent, "video.mp4"), "OLD");
+			File.WriteAllText(Path.Combine(packaged ? world.Streaming : world.Persistent, "video.mp4"), "OLD");
 			serve(world, "video.mp4", "NEW");
 			GameObject video = place(world, videoJson(",'delete':true"));
 			VideoPlaybackBehaviour player = on<VideoPlaybackBehaviour>(video);
@@ -253,6 +287,7 @@ public class MediaTests
 			video.BroadcastMessage("OnMarkerLost");
 			video.BroadcastMessage("OnMarkerFound");
 			world.Frames(5);
+			Assert.Equal("NEW", File.ReadAllText(player.m_path));
 			Assert.Equal(1, count("-->LoadVideoFromWWW:Download 0"));
 			Assert.Empty(Engine.exceptions);
 		}
@@ -277,6 +312,22 @@ public class MediaTests
 			step(() => on<VideoPlaybackBehaviour>(video).m_path != "");
 			Assert.Equal(2, count("-->LoadVideoFromWWW:Download 0"));
 			Assert.True(on<MeshRenderer>(video).enabled);
+			Assert.Empty(Engine.exceptions);
+		}
+	}
+
+	[Fact]
+	public void AVideoThatBecameReadyWhileTheMarkerWasLostShowsOnTheNextSighting()
+	{
+		using (World world = new World())
+		{
+			serve(world, "video.mp4", "VIDEO");
+			GameObject video = place(world, videoJson(""));
+			step(() => World.Logged("-->LoadVideoFromWWW:Download 0"));
+			video.BroadcastMessage("OnMarkerLost");
+			step(() => World.Logged("-->LoadVideoFromWWW:Download 1"));
+			video.BroadcastMessage("OnMarkerFound");
+			Assert.True(on<MeshRenderer>(video).enabled && on<VideoPlaybackBehaviour>(video).enabled);
 			Assert.Empty(Engine.exceptions);
 		}
 	}

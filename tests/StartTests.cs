@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -37,9 +40,34 @@ public class StartTests
 			world.Until(() => !reco.enabled);
 			Assert.True(World.Get("NetworkInfoPanel").activeSelf);
 
-			Environment.SetEnvironmentVariable("HTTP_PROXY", world.Cdn.Url);
-			world.Until(() => reco.enabled, 15);
 			Assert.True(World.Logged("Can't get web request from url: http://www.google.com/"));
+
+			// Online again with only the second address answering.
+			TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+			proxy.Start();
+			Task.Run(() => answerAllButGoogleDe(proxy));
+			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
+			world.Until(() => reco.enabled, 15);
+			proxy.Stop();
+		}
+	}
+
+	// A proxy that answers 502 for www.google.de and 200 for any other host.
+	static void answerAllButGoogleDe(TcpListener proxy)
+	{
+		while (true)
+		{
+			TcpClient client;
+			try { client = proxy.AcceptTcpClient(); } catch (SocketException) { return; } catch (ObjectDisposedException) { return; }
+			using (client)
+			{
+				NetworkStream stream = client.GetStream();
+				StreamReader reader = new StreamReader(stream);
+				string request = reader.ReadLine() ?? "";
+				while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+				byte[] answer = Encoding.ASCII.GetBytes((request.Contains("www.google.de") ? "HTTP/1.1 502 Bad Gateway" : "HTTP/1.1 200 OK") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+				stream.Write(answer, 0, answer.Length);
+			}
 		}
 	}
 }

@@ -150,6 +150,7 @@ namespace UnityEngine
 		public float speed = 1f;
 		public bool enabled;
 		public float length { get { return clip == null ? 0f : clip.length; } }
+		public float normalizedTime { get { return length == 0 ? 0 : time / length; } set { time = value * length; } }
 	}
 
 	public partial class Animation : Component, IEnumerable, ITick

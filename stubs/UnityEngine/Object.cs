@@ -56,6 +56,20 @@ namespace UnityEngine
 
 	public partial class ScriptableObject : Object
 	{
+		[ThreadStatic] static bool creating;
+
+		// As the engine does, one made with new and not through CreateInstance is warned about.
+		public ScriptableObject()
+		{
+			if (!creating) Debug.LogWarning(GetType().Name + " was made with new; ScriptableObject.CreateInstance makes it.");
+		}
+
+		public static T CreateInstance<T>() where T : ScriptableObject, new()
+		{
+			creating = true;
+			try { return new T(); }
+			finally { creating = false; }
+		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
