@@ -917,9 +917,9 @@ public class LoadMMTFromWWW: MonoBehaviour
 		// true.
 		if (videoReady == true && audioReady == true) {
 			
-			// A clip is set only on the first activation. Later calls just resume the audio if it
-			// has stopped.
-			if (audioS != null && audioS.clip == null) { // activate Audio
+			// A clip is set only on the first activation, and only a loaded one. Later calls just
+			// resume the audio if it has stopped.
+			if (audioS != null && audioS.clip == null && audioC != null) { // activate Audio
 				Debug.Log("SET AUDIO MMT");
 				audioS.clip = audioC;
 				Debug.Log("AUDIO: "+audioS.clip.name);

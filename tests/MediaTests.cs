@@ -140,6 +140,19 @@ public class MediaTests
 		}
 	}
 
+	[Fact]
+	public void AMovieWhoseAudioSourceGetsNoAudioPlaysWithoutIt()
+	{
+		using (World world = new World())
+		{
+			File.WriteAllText(Path.Combine(world.Persistent, "clip.mp4"), "MOVIE");
+			GameObject movie = place(world, movieJson(true, "").Replace("\"useAudio\":true", "\"useAudio\":false"));
+			world.Frames(2);
+			Assert.True(on<MMT.MobileMovieTexture>(movie).enabled && on<MeshRenderer>(movie).enabled);
+			Assert.Empty(Engine.exceptions);
+		}
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
