@@ -61,7 +61,6 @@ public class ALRAVIKFireworks : MonoBehaviour {
 	
 	private void startFireWork(){
 		launchFirework = true;
-		curFireWorkDelay = curFireWorkDelay;
 	}
 	#endregion
 }

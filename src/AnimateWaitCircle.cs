@@ -25,7 +25,7 @@ public class AnimateWaitCircle : MonoBehaviour
             Destroy(this);
             return;
         }
-        this.renderer = (Renderer)base.gameObject.GetComponent(typeof(Renderer));
+        this.renderer = (Renderer)this.gameObject.GetComponent(typeof(Renderer));
         if (this.renderer == null)
         {
             Debug.LogError("Fatal Error: Can't find renderer for game object " + this.gameObject.name + "!");

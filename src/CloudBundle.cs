@@ -40,7 +40,7 @@ public class CloudBundle : MonoBehaviour {
 		// get father, add as child to it
 		System.Type t = System.Type.GetType("MXFlAppAPI");
 		if (t != null) {
-			UnityEngine.Object comp = FindObjectOfType(t) as UnityEngine.Object;
+			UnityEngine.Object comp = FindObjectOfType(t);
 			FlAppAPI = (comp != null) ? GameObject.Find(comp.name) : null;
 			
 			if (FlAppAPI==null) {

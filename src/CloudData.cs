@@ -80,8 +80,7 @@ public class CloudData : ScriptableObject {
 			return null;
 		}
 		
-		CloudData copyObj =  null; 
-		copyObj = ScriptableObject.CreateInstance<CloudData>();
+		CloudData copyObj = ScriptableObject.CreateInstance<CloudData>();
 		if(copyObj == null)
 		{
 			return null;
@@ -92,7 +91,6 @@ public class CloudData : ScriptableObject {
 		copyObj.id = source.id;
 		copyObj.prefab = source.prefab;
 		copyObj.ftpServer = source.ftpServer;
-		copyObj.subfolder = source.subfolder;
 		copyObj.subfolder = source.subfolder;
 		// This shares the source array. The block below replaces it with a separate copy when the
 		// array has elements, so an empty array stays shared.

@@ -27,7 +27,7 @@ public class FlAppControlParticleSystem : FlAppOnTap {
 		// Must be a component of an object with an particle system component
 	    initOnTap();
 		// Children are included, so one tap drives the whole effect hierarchy.
-		particleObjects = (ParticleSystem[]) gameObject.GetComponentsInChildren<ParticleSystem>();
+		particleObjects = gameObject.GetComponentsInChildren<ParticleSystem>();
 		if (particleObjects == null || particleObjects.Length == 0)
 		{ // error, no particle system as component
 			Debug.LogError("Fatal Error: GameObject "+gameObject.name+" and/or children has no particle system components, but a FlAppControlParticleSystem script attached!");

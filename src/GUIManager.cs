@@ -95,9 +95,7 @@ public class GUIManager : MonoBehaviour {
 			// name the last one in GetComponentsInChildren order wins; guiParent itself is
 			// included and can match.
 			int index = -1;
-			Transform t = null;
 			for(int ii = 0; ii < children.Length; ii++) {
-				t = (Transform)children[ii];
 				if(children[ii].name == anchor) {
 					index = ii;
 				}
@@ -108,7 +106,7 @@ public class GUIManager : MonoBehaviour {
 				lb = NGUITools.AddWidget<UILabel>(guiParent);
 			}
 			else {
-				lb = NGUITools.AddWidget<UILabel>((children[index] as Transform).gameObject);
+				lb = NGUITools.AddWidget<UILabel>(children[index].gameObject);
 			}
 
 		}
@@ -222,9 +220,7 @@ public class GUIManager : MonoBehaviour {
 		else {
 			Component[] children = guiParent.GetComponentsInChildren(typeof(Transform));
 			int index = -1;
-			Transform t = null;
 			for(int ii = 0; ii < children.Length; ii++) {
-				t = (Transform)children[ii];
 				if(children[ii].name == anchor) {
 					index = ii;
 				}
@@ -511,9 +507,7 @@ public class GUIManager : MonoBehaviour {
 			//get child transformations to find the required anchor 
 			Component[] children = guiParent.GetComponentsInChildren(typeof(Transform));
 			int index = -1;
-			Transform t = null;
 			for(int ii = 0; ii < children.Length; ii++) {
-				t = (Transform)children[ii];
 				if(children[ii].name == anchor) {
 					index = ii;
 				}
@@ -524,7 +518,7 @@ public class GUIManager : MonoBehaviour {
 				ut = NGUITools.AddWidget<UITexture>(guiParent);
 			}
 			else {
-				ut = NGUITools.AddWidget<UITexture>((children[index] as Transform).gameObject);
+				ut = NGUITools.AddWidget<UITexture>(children[index].gameObject);
 			}
 			
 		}

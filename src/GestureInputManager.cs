@@ -60,16 +60,9 @@ public class GestureInputManager : MonoBehaviour
     /// </summary>
     private void OnSingleTap(TapGesture gesture, int senderID)
     {
-        GameObject pickedObjectMini = null;
-        GameObject pickedObject = null;
-        Vector2 dispPos = new Vector2(0,0);
-
-        dispPos = gesture.Position;
-
-        pickedObject = gesture.Selection;
         if (this.FlAppSingleTap != null)
         {
-            this.FlAppSingleTap(dispPos,pickedObject);
+            this.FlAppSingleTap(gesture.Position, gesture.Selection);
         }
     }
 

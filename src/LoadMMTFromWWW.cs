@@ -954,7 +954,6 @@ public class LoadMMTFromWWW: MonoBehaviour
 			
 			allowDownload = false;
 			
-			mr=null;
 			mr=(MeshRenderer)this.gameObject.GetComponent(typeof(MeshRenderer));
 			if(mr!=null){
 				mr.enabled=true;

@@ -200,12 +200,10 @@ public class MXFlAppAPI : MonoBehaviour {
 
     IEnumerator testConnection()
     {
-        WWW testInternet = null;
-
         string url = "http://www.google.de/";
 
         // TEST CONNECTION
-        testInternet = new WWW(url);
+        WWW testInternet = new WWW(url);
 
         if (testInternet == null)
         {
@@ -295,11 +293,8 @@ public class MXFlAppAPI : MonoBehaviour {
     {
         Debug.Log("---> MXFlAppAPI::loadCloudBundle()");
 
-        string metaData = string.Empty;
-        Transform parent = null;
-
-        metaData = (string)parameters[0];
-        parent = (Transform)parameters[1];
+        string metaData = (string)parameters[0];
+        Transform parent = (Transform)parameters[1];
 
         StartCoroutine(loadCloudBundle_intern(metaData, parent));
 	}
@@ -406,10 +401,10 @@ public class MXFlAppAPI : MonoBehaviour {
                     GameObject waitingForDownload = GameObject.Find("waitForDownloading");
                     GameObject downloadFailed = GameObject.Find("downloadFailed");
 
-					Vector3 downloadButtonScale = ((GameObject)parent.gameObject).transform.localScale;
+					Vector3 downloadButtonScale = parent.localScale;
 					downloadContent.transform.localScale = new Vector3(downloadButtonScale.x*0.1f*0.4f, downloadButtonScale.y*0.1f*0.4f, downloadButtonScale.z*0.1f*0.4f);
-                    waitingForDownload.transform.localScale = ((GameObject)downloadContent).transform.localScale;
-                    downloadFailed.transform.localScale = ((GameObject)downloadContent).transform.localScale;
+                    waitingForDownload.transform.localScale = downloadContent.transform.localScale;
+                    downloadFailed.transform.localScale = downloadContent.transform.localScale;
                     downloadContent.transform.parent = null;
 					waitingForDownload.transform.parent = null;
 
@@ -504,14 +499,12 @@ public class MXFlAppAPI : MonoBehaviour {
                 }
             }
 
-            GameObject cloudObjectPerfab = null;
-
             AssetBundle bundle = downloadCloudBundle.assetBundle;
 
             GameObject mainObject = (GameObject)bundle.mainAsset;
 
 
-            cloudObjectPerfab = (GameObject)Instantiate(mainObject);
+            GameObject cloudObjectPerfab = (GameObject)Instantiate(mainObject);
 
             if (cloudObjectPerfab == null)
             {
@@ -546,8 +539,8 @@ public class MXFlAppAPI : MonoBehaviour {
                     {
                         Transform bundleTrans = ((GameObject)bundle.mainAsset).transform;
                         mmtScripts[indexHandler].targetParent = parent;
-                        mmtScripts[indexHandler].targetScale = new Vector3(bundleTrans.localScale.x, bundleTrans.localScale.y, bundleTrans.localScale.z); ;
-                        mmtScripts[indexHandler].targetRot = new Quaternion(bundleTrans.localRotation.x, bundleTrans.localRotation.y, bundleTrans.localRotation.z, bundleTrans.localRotation.w); ;
+                        mmtScripts[indexHandler].targetScale = new Vector3(bundleTrans.localScale.x, bundleTrans.localScale.y, bundleTrans.localScale.z);
+                        mmtScripts[indexHandler].targetRot = new Quaternion(bundleTrans.localRotation.x, bundleTrans.localRotation.y, bundleTrans.localRotation.z, bundleTrans.localRotation.w);
                         mmtScripts[indexHandler].targetPos = new Vector3(bundleTrans.localPosition.x, bundleTrans.localPosition.y, bundleTrans.localPosition.z);
                     }
                 }
@@ -565,8 +558,8 @@ public class MXFlAppAPI : MonoBehaviour {
                     {
                         Transform bundleTrans = ((GameObject)bundle.mainAsset).transform;
                         videoScripts[indexHandler].targetParent = parent;
-                        videoScripts[indexHandler].targetScale = new Vector3(bundleTrans.localScale.x, bundleTrans.localScale.y, bundleTrans.localScale.z); ;
-                        videoScripts[indexHandler].targetRot = new Quaternion(bundleTrans.localRotation.x, bundleTrans.localRotation.y, bundleTrans.localRotation.z, bundleTrans.localRotation.w); ;
+                        videoScripts[indexHandler].targetScale = new Vector3(bundleTrans.localScale.x, bundleTrans.localScale.y, bundleTrans.localScale.z);
+                        videoScripts[indexHandler].targetRot = new Quaternion(bundleTrans.localRotation.x, bundleTrans.localRotation.y, bundleTrans.localRotation.z, bundleTrans.localRotation.w);
                         videoScripts[indexHandler].targetPos = new Vector3(bundleTrans.localPosition.x, bundleTrans.localPosition.y, bundleTrans.localPosition.z);
                     }
                 }
@@ -709,11 +702,8 @@ public class MXFlAppAPI : MonoBehaviour {
 	
 	public void loadLocalBundle(ArrayList parameters)
 	{
-		int bundleIndex = -1;
-		Transform parent = null;
-		
-		bundleIndex = (int) parameters[0];
-		parent = (Transform) parameters[1];
+		int bundleIndex = (int) parameters[0];
+		Transform parent = (Transform) parameters[1];
 		
 		Debug.Log("local bundle index: " + bundleIndex);
 		
@@ -806,8 +796,7 @@ public class MXFlAppAPI : MonoBehaviour {
 		activeTracking = true;
 		
 		// BANNER FADE OUT
-		TweenAlpha tweenAlpha = null;
-        tweenAlpha = (TweenAlpha)alravikBanner.GetComponent(typeof(TweenAlpha));
+		TweenAlpha tweenAlpha = (TweenAlpha)alravikBanner.GetComponent(typeof(TweenAlpha));
         tweenAlpha.delay = 0f;
         tweenAlpha.Toggle();
 		tweenAlpha.enabled = true;
@@ -859,8 +848,7 @@ public class MXFlAppAPI : MonoBehaviour {
 			{
 				alravikBanner.active = true;
 				// BANNER FADE IN
-				TweenAlpha tweenAlpha = null;
-        		tweenAlpha = (TweenAlpha)alravikBanner.GetComponent(typeof(TweenAlpha));
+				TweenAlpha tweenAlpha = (TweenAlpha)alravikBanner.GetComponent(typeof(TweenAlpha));
         		tweenAlpha.delay = 0f;
 				tweenAlpha.Toggle();
 				tweenAlpha.enabled = true;
@@ -873,8 +861,7 @@ public class MXFlAppAPI : MonoBehaviour {
 			{
 				downloadMarker.active = true;
                 // INFO ICON FADE IN
-                TweenAlpha tweenAlpha = null;
-                tweenAlpha = (TweenAlpha)downloadMarker.GetComponent(typeof(TweenAlpha));
+                TweenAlpha tweenAlpha = (TweenAlpha)downloadMarker.GetComponent(typeof(TweenAlpha));
                 tweenAlpha.delay = 0f;
                 tweenAlpha.Toggle();
 				tweenAlpha.enabled = true;
@@ -902,8 +889,7 @@ public class MXFlAppAPI : MonoBehaviour {
 			{
 				tutorialSymbol.active = true;
                 // INFO ICON FADE IN
-                TweenAlpha tweenAlpha = null;
-                tweenAlpha = (TweenAlpha)tutorialSymbol.GetComponent(typeof(TweenAlpha));
+                TweenAlpha tweenAlpha = (TweenAlpha)tutorialSymbol.GetComponent(typeof(TweenAlpha));
                 tweenAlpha.delay = 0f;
                 tweenAlpha.Toggle();
 				tweenAlpha.enabled = true;

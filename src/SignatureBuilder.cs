@@ -22,7 +22,6 @@ public class SignatureBuilder
 	public string tmsSignature(byte[] data, string requestMethod, string date, string url, string secretKey)
 	{
 		// calculate MD5 for body content, encoding that md5 in base64, and setting that as the Content-MD5 header.
-		string stringToSign = requestMethod;
 		string contentType = string.Empty;
 		// Kept for POST or PUT without a body and for unknown methods. GET and DELETE overwrite it
 		// below.
@@ -73,17 +72,11 @@ public class SignatureBuilder
 		}
 		
 		// For PUT and POST - must include the Content-Type header.
-		string contentTypeString = contentType;
-		
-		string dateString = date;
-		
 		// The canonicalized Headers are skipped if none are used by the request.		
-		
-		string urlString = url;
 		
 		// The field order and newlines form the string to sign. An empty content type still leaves
 		// its blank line, so GET gives method, hash, empty line, date, url.
-		string s = string.Format("{0}\n{1}\n{2}\n{3}\n{4}", requestMethod, contentMD5, contentTypeString, dateString, urlString);	
+		string s = string.Format("{0}\n{1}\n{2}\n{3}\n{4}", requestMethod, contentMD5, contentType, date, url);	
 		
 		string base64 = string.Empty;
 		try
@@ -105,7 +98,7 @@ public class SignatureBuilder
 		}
 		
 		
-		return string.Copy(base64);
+		return base64;
 	}
 
 	public string contentToMD5( byte[] data)
@@ -133,7 +126,7 @@ public class SignatureBuilder
 			HMACSHA1 hmac = new HMACSHA1(StringToByteArray(key));
 			var bytes = Encoding.ASCII.GetBytes(data);		
 			var hash = hmac.ComputeHash(bytes);
-			base64 = string.Copy( Convert.ToBase64String(hash));				
+			base64 = Convert.ToBase64String(hash);				
 		} 
 		catch (Exception e)
 		{
