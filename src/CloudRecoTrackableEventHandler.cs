@@ -173,9 +173,9 @@ public class CloudRecoTrackableEventHandler : MonoBehaviour,
 
 
 		// send message to FlAppAPI Main Object
-		var markerFound = GameObject.Find("FlAppAPI");
-		if ( markerFound != null) { 
-			 markerFound.SendMessage("OnTrackingFound"); //tell interaction script, that a marker has been found
+		var flappApi = GameObject.Find("FlAppAPI");
+		if ( flappApi != null) { 
+			 flappApi.SendMessage("OnTrackingFound"); //tell interaction script, that a marker has been found
 		}
 		
 		Debug.Log("Trackable " + GetComponent<TrackableBehaviour>().TrackableName + " found");	
@@ -236,9 +236,9 @@ public class CloudRecoTrackableEventHandler : MonoBehaviour,
 		BroadcastMessage("OnMarkerLost",SendMessageOptions.DontRequireReceiver);
 
 		// send message to FlAppAPI Main Object
-		var markerFound = GameObject.Find("FlAppAPI");
-		if ( markerFound != null) { 
-			 markerFound.SendMessage("OnTrackingLost"); //tell interaction script, that a marker has been lost
+		var flappApi = GameObject.Find("FlAppAPI");
+		if ( flappApi != null) { 
+			 flappApi.SendMessage("OnTrackingLost"); //tell interaction script, that a marker has been lost
 		}
 		
 		Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " lost");

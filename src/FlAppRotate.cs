@@ -3,7 +3,7 @@ using UnityEngine;
 // twist gesture
 public class FlAppRotate : FlAppScript {
 	private int lastTwistState;
-	private float rotatSpeed = 1.0f;
+	private float rotateSpeed = 1.0f;
 	
 	void Start () {
 		 initFlAppScript();

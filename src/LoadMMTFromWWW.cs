@@ -999,7 +999,7 @@ public class LoadMMTFromWWW: MonoBehaviour
 	/// </summary>
 	void enableWaitCircle(bool enable)
 	{
-		Debug.Log ("LoadVideoFromWWW::enableWaitCircle " + enable);
+		Debug.Log ("LoadMMTFromWWW::enableWaitCircle " + enable);
 		if(waitButton == null)
 		{
 			Debug.Log ("Error: null reference exception. waitButton == null");	

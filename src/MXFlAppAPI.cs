@@ -12,7 +12,7 @@ public class MXFlAppAPI : MonoBehaviour {
 
     private string currentURL = string.Empty;
     private bool stopDownloading = false;
-    private bool m_DownloadInPorgress = false;
+    private bool m_DownloadInProgress = false;
 
     private int storageCount = 0;
 
@@ -307,7 +307,7 @@ public class MXFlAppAPI : MonoBehaviour {
         int newVersion = 0;
         bool bundleCached = false;
 
-        m_DownloadInPorgress = true;
+        m_DownloadInProgress = true;
 
         // HANDLE DOWNLOAD BUTTON
         GameObject downloadContent = GameObject.Find("downloadContentButton");
@@ -344,7 +344,7 @@ public class MXFlAppAPI : MonoBehaviour {
         if (bundleVersionRequest.error != null)
         {
             Debug.Log("Error: Can't get bundle versions from url: " + bundleVersionURL + "! Error Message: " + bundleVersionRequest.error);
-            m_DownloadInPorgress = false;
+            m_DownloadInProgress = false;
             downloadContent.SendMessage("OnDownloadFailed", this.gameObject);
             yield return false;
             yield break;
@@ -461,7 +461,7 @@ public class MXFlAppAPI : MonoBehaviour {
             }
 
             stopDownloading = false;
-            m_DownloadInPorgress = false;
+            m_DownloadInProgress = false;
 
             Debug.Log("---> MXFlAppAPI::loadCloudBundle_intern(String metaData, Transform parent) - 2.3");
 
@@ -504,9 +504,9 @@ public class MXFlAppAPI : MonoBehaviour {
             GameObject mainObject = (GameObject)bundle.mainAsset;
 
 
-            GameObject cloudObjectPerfab = (GameObject)Instantiate(mainObject);
+            GameObject cloudObject = (GameObject)Instantiate(mainObject);
 
-            if (cloudObjectPerfab == null)
+            if (cloudObject == null)
             {
                 Debug.LogError("Fatal Error: Can't instantiate cloud prefab " + bundle.mainAsset.name + "!");
                 yield return false;
@@ -517,21 +517,21 @@ public class MXFlAppAPI : MonoBehaviour {
 
             downloadContent.SendMessage("OnDownloadComplete", this.gameObject);
 
-            cloudObjectPerfab.BroadcastMessage("OnBundleDownloaded", SendMessageOptions.DontRequireReceiver);
+            cloudObject.BroadcastMessage("OnBundleDownloaded", SendMessageOptions.DontRequireReceiver);
 
-            LoadMMTFromWWW[] mmtScripts = cloudObjectPerfab.GetComponentsInChildren<LoadMMTFromWWW>();
-            LoadVideoFromWWW[] videoScripts = cloudObjectPerfab.GetComponentsInChildren<LoadVideoFromWWW>();
+            LoadMMTFromWWW[] mmtScripts = cloudObject.GetComponentsInChildren<LoadMMTFromWWW>();
+            LoadVideoFromWWW[] videoScripts = cloudObject.GetComponentsInChildren<LoadVideoFromWWW>();
 
             if( mmtScripts == null && videoScripts == null )
             {
-				cloudObjectPerfab.transform.parent = parent;
+				cloudObject.transform.parent = parent;
             }
 
             if (mmtScripts != null)
             {
                 if (mmtScripts.Length == 0)
                 {
-					cloudObjectPerfab.transform.parent = parent;
+					cloudObject.transform.parent = parent;
                 }
                 else
                 {
@@ -550,7 +550,7 @@ public class MXFlAppAPI : MonoBehaviour {
             {
                 if (videoScripts.Length == 0)
                 {
-					cloudObjectPerfab.transform.parent = parent;
+					cloudObject.transform.parent = parent;
                 }
                 else
                 {
@@ -566,19 +566,19 @@ public class MXFlAppAPI : MonoBehaviour {
             }
 
             // SET BUNDLE NAME
-            string bundleName = cloudObjectPerfab.name;
+            string bundleName = cloudObject.name;
             bundleName = bundleName.Replace("(Clone)", string.Empty);
 
-            cloudObjectPerfab.name = bundleName;
+            cloudObject.name = bundleName;
 
 
-            cloudObjectPerfab.transform.localScale = ((GameObject)bundle.mainAsset).transform.localScale;
-            cloudObjectPerfab.transform.localRotation = ((GameObject)bundle.mainAsset).transform.localRotation;
-            cloudObjectPerfab.transform.localPosition = ((GameObject)bundle.mainAsset).transform.localPosition;
+            cloudObject.transform.localScale = ((GameObject)bundle.mainAsset).transform.localScale;
+            cloudObject.transform.localRotation = ((GameObject)bundle.mainAsset).transform.localRotation;
+            cloudObject.transform.localPosition = ((GameObject)bundle.mainAsset).transform.localPosition;
 
 
             // SEARCH FOR CLOUD BUNDLE SCRIPT
-            CloudBundle cloudBundleComp = (CloudBundle)cloudObjectPerfab.GetComponent("CloudBundle");
+            CloudBundle cloudBundleComp = (CloudBundle)cloudObject.GetComponent("CloudBundle");
 
             if (cloudBundleComp == null)
             {
@@ -596,7 +596,7 @@ public class MXFlAppAPI : MonoBehaviour {
 
             currentURL = string.Empty;
 
-            if (cloudObjectPerfab.GetComponents(typeof(FlAppScript)).Length == 0)
+            if (cloudObject.GetComponents(typeof(FlAppScript)).Length == 0)
             {
                 Debug.LogWarning("Warning: No FlAppScript attached to cloud bundle object : " + bundleName + "!");
             }
@@ -610,8 +610,8 @@ public class MXFlAppAPI : MonoBehaviour {
 
             }
 
-            CloudBundleList.Add(cloudObjectPerfab);
-            curActiveBundle = CloudBundleList.IndexOf(cloudObjectPerfab);
+            CloudBundleList.Add(cloudObject);
+            curActiveBundle = CloudBundleList.IndexOf(cloudObject);
 
             downloadContent.SendMessage("getLocalBundleIndex", curActiveBundle);
 
@@ -769,14 +769,14 @@ public class MXFlAppAPI : MonoBehaviour {
     {
         Debug.Log("---> MXFlAppAPI::abortDownloadBundle(GameObject sender) " + sender.name);
 
-        if (!m_DownloadInPorgress)
+        if (!m_DownloadInProgress)
         {
             return;
         }
 
         
         stopDownloading = true;
-        m_DownloadInPorgress = false;
+        m_DownloadInProgress = false;
     }
 
 	public void OnNewSearchResult(GameObject sender){

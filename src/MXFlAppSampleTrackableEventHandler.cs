@@ -174,9 +174,9 @@ public class MXFlAppSampleTrackableEventHandler : MonoBehaviour,
 		BroadcastMessage("OnMarkerFound",SendMessageOptions.DontRequireReceiver);
 		
 		// send message to FlAppAPI Main Object
-		var markerFound = GameObject.Find("FlAppAPI");
-		if ( markerFound != null) { 
-			 markerFound.SendMessage("OnTrackingFound"); //tell interaction script, that a marker has been found
+		var flappApi = GameObject.Find("FlAppAPI");
+		if ( flappApi != null) { 
+			 flappApi.SendMessage("OnTrackingFound"); //tell interaction script, that a marker has been found
 		}
 		
 		Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
@@ -205,9 +205,9 @@ public class MXFlAppSampleTrackableEventHandler : MonoBehaviour,
 
 		
 		// send message to FlAppAPI Main Object
-		var markerFound = GameObject.Find("FlAppAPI");
-		if ( markerFound != null) { 
-			 markerFound.SendMessage("OnTrackingLost"); //tell interaction script, that a marker has been lost
+		var flappApi = GameObject.Find("FlAppAPI");
+		if ( flappApi != null) { 
+			 flappApi.SendMessage("OnTrackingLost"); //tell interaction script, that a marker has been lost
 		}
 			
 		Destroy(markerObject); //destroy marker object

@@ -32,15 +32,15 @@ public class SignatureBuilder
 			// the default option values for emty string hashes
 			// no need to do calculation here, we can just return this default 
 			// string as we dont have body content
-			MD5 test = MD5.Create();
+			MD5 emptyMD5 = MD5.Create();
 			// Lowercase hex, two characters per byte, so the 16-byte MD5 becomes 32 characters.
-			byte[]  testHash = test.ComputeHash(Encoding.ASCII.GetBytes( string.Empty ));
-        	StringBuilder testSb = new StringBuilder();
-	        for (int i = 0; i < testHash.Length; i++) 
+			byte[]  emptyHash = emptyMD5.ComputeHash(Encoding.ASCII.GetBytes( string.Empty ));
+        	StringBuilder emptySb = new StringBuilder();
+	        for (int i = 0; i < emptyHash.Length; i++) 
 			{
-	            testSb.Append(testHash[i].ToString("x2"));
+	            emptySb.Append(emptyHash[i].ToString("x2"));
 	        }	
-			contentMD5 = testSb.ToString();
+			contentMD5 = emptySb.ToString();
 		}
 		else if(requestMethod == "POST" || requestMethod == "PUT")
 		{
@@ -50,8 +50,8 @@ public class SignatureBuilder
 			//calculate the md5 encryption of the content
 			if(data != null)
 			{
-				MD5 testMD5 = MD5.Create();
-				byte[]  MD5Hash = testMD5.ComputeHash(data);
+				MD5 bodyMD5 = MD5.Create();
+				byte[]  MD5Hash = bodyMD5.ComputeHash(data);
 		    	StringBuilder MD5sb = new StringBuilder();
 		        for (int k = 0; k < MD5Hash.Length; k++) 
 				{
