@@ -43,15 +43,15 @@ public class FlAppSwipeTutorialPanel : FlAppSwipeScript {
 			base.OnSwipe(swipeDir);
 			
 			
-			// 2 pages forward and 1 pages back; other values do nothing. Clamped so paging stops
-			// at the first page and at maxPage - 1.
+			// A left swipe pages forward and a right swipe back; other values do nothing. Clamped so
+			// paging stops at the first page and at maxPage - 1.
 			if(swipeRecoDir != 0) {	
-				if(swipeRecoDir == 2) {
+				if(swipeRecoDir == (int) FlAppSwipeScript.acceptGesture.Left) {
 					if((tutorialPanel.curPage + 1) < tutorialPanel.maxPage) {
 						tutorialPanel.OnClick_NextButton();
 					}
 				}
-				if(swipeRecoDir == 1) {
+				if(swipeRecoDir == (int) FlAppSwipeScript.acceptGesture.Right) {
 					if(tutorialPanel.curPage != 0) {
 						tutorialPanel.OnClick_PrevButton();
 					}
