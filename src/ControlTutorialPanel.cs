@@ -440,8 +440,7 @@ public class ControlTutorialPanel : MonoBehaviour
 	private void updateTutorialPages()
 	{
 		//	Init screen scale class
-		GUIScaleToFillScreen screenFitter;
-		screenFitter = (GUIScaleToFillScreen) curScreen.GetComponent(typeof(GUIScaleToFillScreen));
+		GUIScaleToFillScreen screenFitter = (GUIScaleToFillScreen) curScreen.GetComponent(typeof(GUIScaleToFillScreen));
 		if(screenFitter != null)
 		{
 			// This refits the screen sprite before its corners are read, so the layout uses the

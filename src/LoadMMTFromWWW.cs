@@ -286,12 +286,11 @@ public class LoadMMTFromWWW: MonoBehaviour
 		docFile = Path.Combine (Application.persistentDataPath, file);
 		rawFile = Path.Combine (Application.streamingAssetsPath, file);
 		
-		bool fileExists = false;
 		long offset, length;
 		
 		// On Android the streaming assets are inside the APK, so File.Exists cannot see them. The
 		// asset manager is asked instead.
-		fileExists = checkFileInAPK(file, out offset, out length);
+		bool fileExists = checkFileInAPK(file, out offset, out length);
 		
 		// With delete, the copy that the startup download put in the cache is used in place of a
 		// packaged file.
@@ -365,10 +364,9 @@ public class LoadMMTFromWWW: MonoBehaviour
 			docAFile = Application.persistentDataPath+"/"+aFile;
 			rawAFile = Application.streamingAssetsPath+"/"+aFile;
 			
-			bool fileExists = false;
 			long offset, length;
 			
-			fileExists = checkFileInAPK(aFile, out offset, out length);
+			bool fileExists = checkFileInAPK(aFile, out offset, out length);
 			
 			if (fileExists) { // use rawfile
 				Debug.Log("AUDIO RAWFILE EXISTS");

@@ -222,13 +222,12 @@ public class LoadVideoFromWWW : MonoBehaviour
 		docFile = System.IO.Path.Combine(Application.persistentDataPath, file);
 		rawFile = System.IO.Path.Combine(Application.streamingAssetsPath, file);
 		
-		bool exist = false;
 		long offset;
 		long length;
 
 		// A video packed in the app is found through the Android asset manager, because
 		// streamingAssetsPath points inside the package and File.Exists cannot see it there.
-		exist = checkFileInAPK(file, out offset, out length);
+		bool exist = checkFileInAPK(file, out offset, out length);
 				
 		// With delete, the copy that the startup download put in the cache is used in place of a
 		// packaged video.
@@ -287,8 +286,7 @@ public class LoadVideoFromWWW : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns false, with offset and length set to 0, when the asset cannot be opened. openFd is
-	/// called with the field file, not with fileName.
+	/// Returns false, with offset and length set to 0, when the asset cannot be opened.
 	/// </summary>
 	public bool checkFileInAPK(string fileName, out long offset, out long length)
 	{
@@ -300,7 +298,7 @@ public class LoadVideoFromWWW : MonoBehaviour
 				{
 					try
 					{
-						using(AndroidJavaObject fd = assets.Call<AndroidJavaObject>("openFd", file))
+						using(AndroidJavaObject fd = assets.Call<AndroidJavaObject>("openFd", fileName))
 						{
 							// A Java exception can stay pending in JNI without being raised in C#.
 							// It is cleared here so that later JNI calls do not fail.
